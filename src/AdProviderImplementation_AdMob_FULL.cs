@@ -1,0 +1,4 @@
+public class AdProviderImplementation_AdMob_FULL
+	: AdProviderImplementation_AdMob
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using TordeRel;
+
+[AddComponentMenu("TordeRel/Bridge/GUI/BridgeTooltipWidget")]
+public class BridgeTooltipWidget : TooltipWidget<BridgeTooltip.Tip, BridgeTooltip> {
+}

@@ -1,0 +1,5 @@
+public class IsGetSocialAvailableOnDevice : Visibility {
+	void Start() {
+		SetVisible(BridgeConstructorApplication.Instance.useGetSocialPlugin);
+	}
+}

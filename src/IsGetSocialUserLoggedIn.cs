@@ -1,0 +1,2 @@
+public class IsGetSocialUserLoggedIn : Visibility {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TordeRel
+{
+    public class InactiveElement : MonoBehaviour
+    {
+    }
+}

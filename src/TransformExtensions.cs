@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public static class TransformExtensions {
+	public static void SetChildrenActive(this Transform transform, bool isActive) {
+		if (transform == null) {
+			return;
+		}
+		for (int i = 0; i < transform.childCount; i++) {
+			Transform child = transform.GetChild(i);
+			if (child == null) {
+				continue;
+			}
+			child.gameObject.SetActive(isActive);
+		}
+	}
+}
