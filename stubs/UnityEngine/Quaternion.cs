@@ -32,6 +32,39 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
 
+        // The rotation whose forward (z) axis points along forward and whose up (y) axis lies in the plane of forward and upwards.
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            Vector3 z = forward.normalized;
+            if (z.sqrMagnitude == 0f)
+                return identity;
+            Vector3 x = Vector3.Cross(upwards, z).normalized;
+            if (x.sqrMagnitude == 0f)
+                x = Vector3.Cross(Math.Abs(z.y) < 0.9f ? Vector3.up : Vector3.right, z).normalized;
+            Vector3 y = Vector3.Cross(z, x);
+
+            float trace = x.x + y.y + z.z;
+            if (trace > 0f)
+            {
+                float s = (float)Math.Sqrt(trace + 1f) * 2f;
+                return new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, 0.25f * s);
+            }
+            if (x.x > y.y && x.x > z.z)
+            {
+                float s = (float)Math.Sqrt(1f + x.x - y.y - z.z) * 2f;
+                return new Quaternion(0.25f * s, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s);
+            }
+            if (y.y > z.z)
+            {
+                float s = (float)Math.Sqrt(1f + y.y - x.x - z.z) * 2f;
+                return new Quaternion((y.x + x.y) / s, 0.25f * s, (z.y + y.z) / s, (z.x - x.z) / s);
+            }
+            float t = (float)Math.Sqrt(1f + z.z - x.x - y.y) * 2f;
+            return new Quaternion((z.x + x.z) / t, (z.y + y.z) / t, 0.25f * t, (x.y - y.x) / t);
+        }
+
+        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+
         // Euler angles in [0, 360) such that Euler(eulerAngles) gives this rotation.
         public Vector3 eulerAngles
         {
@@ -59,7 +92,7 @@ namespace UnityEngine
         static float Wrap360(float angle)
         {
             angle %= 360f;
-            return angle < 0f ? angle + 360f : angle;
+            return angle < 0f ? angle + 360f : angle + 0f; // + 0f turns -0 into 0
         }
 
         public static Quaternion Inverse(Quaternion rotation)
