@@ -1,0 +1,7 @@
+public static class StringHelper
+{
+	public static string Quoted(string text)
+	{
+		return "\"" + text + "\"";
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace TordeRel.Math
+{
+	public static class VectorExtensions
+	{
+		public static Vector2 XY(this Vector3 v)
+		{
+			return new Vector2(v.x, v.y);
+		}
+	}
+}
