@@ -22,6 +22,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 }
 
 [RequireComponent(typeof(MeshRenderer))]
+[RequireComponent(typeof(MeshFilter))]
 public class tk2dSprite : MonoBehaviour
 {
     public tk2dSpriteCollectionData collection;

@@ -9,6 +9,7 @@ public class tk2dFontData : MonoBehaviour
 }
 
 [RequireComponent(typeof(MeshRenderer))]
+[RequireComponent(typeof(MeshFilter))]
 public class tk2dTextMesh : MonoBehaviour
 {
     public tk2dFontData font;
