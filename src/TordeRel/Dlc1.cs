@@ -75,7 +75,7 @@ namespace TordeRel
             var playerProfile = PlayerProfile.Instance;
             if (!isAcquired && setDlc1WorldUponPurchase)
             {
-                playerProfile.SetCurrentWorld(PersistentProfile.World.DLC1);
+                playerProfile.SetCurrentWorld(PersistentProfile.World.Dlc1);
                 setDlc1WorldUponPurchase = false;
             }
             
