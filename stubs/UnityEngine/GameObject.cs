@@ -1,0 +1,159 @@
+// Stands in for the Unity engine's GameObject: components, tag, layer, active state and the finds.
+using System;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> _components = new List<Component>();
+        internal bool _activeSelf = true;
+        private readonly Transform _transform;
+
+        public string tag = "Untagged";
+
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name)
+        {
+            _name = name;
+            _transform = new Transform { _gameObject = this };
+            _components.Add(_transform);
+            Host.Objects.Add(this);
+        }
+
+        public Transform transform { get { return _transform; } }
+
+        public bool activeSelf { get { return _activeSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (var t = _transform; t != null; t = t.parent)
+                    if (!t._gameObject._activeSelf) return false;
+                return true;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            _activeSelf = value;
+            Host.RefreshTree(this);
+        }
+
+        public bool CompareTag(string tag) { return this.tag == tag; }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c._gameObject = this;
+            _components.Add(c);
+            c.Attached();
+            if (c is MonoBehaviour) Host.Behaviours.Add((MonoBehaviour)c);
+            if (c is MonoBehaviour) Host.Refresh((MonoBehaviour)c);
+            return c;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (var c in _components)
+                if (!c._destroyed && c is T) return (T)(object)c;
+            return default(T);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in _components)
+                if (!c._destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            Collect(this, list, false, true);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            var all = GetComponentsInChildren<T>(false);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        // Depth first, this object included; inactive objects only if includeInactive.
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            Collect(this, list, includeInactive, false);
+            return list.ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (var t = _transform; t != null; t = t.parent)
+            {
+                if (!t._gameObject.activeInHierarchy) continue;
+                var c = t._gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default(T);
+        }
+
+        private static void Collect<T>(GameObject go, List<T> list, bool includeInactive, bool selfOnly)
+        {
+            if (!selfOnly && !includeInactive && !go.activeInHierarchy) return;
+            foreach (var c in go._components)
+                if (!c._destroyed && c is T) list.Add((T)(object)c);
+            if (selfOnly) return;
+            foreach (var child in go._transform._children)
+                Collect(child._gameObject, list, includeInactive, false);
+        }
+
+        // By name among active objects; a name with '/' is a path from a root object.
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                var path = name.TrimStart('/');
+                int slash = path.IndexOf('/');
+                string rootName = slash < 0 ? path : path.Substring(0, slash);
+                foreach (var go in Host.Objects)
+                {
+                    if (go._destroyed || go._transform.parent != null || go._name != rootName || !go._activeSelf) continue;
+                    var t = slash < 0 ? go._transform : go._transform.Find(path.Substring(slash + 1));
+                    if (t != null && t._gameObject.activeInHierarchy) return t._gameObject;
+                }
+                return null;
+            }
+            foreach (var go in Host.Objects)
+                if (!go._destroyed && go._name == name && go.activeInHierarchy) return go;
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            var all = FindGameObjectsWithTag(tag);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var list = new List<GameObject>();
+            foreach (var go in Host.Objects)
+                if (!go._destroyed && go.tag == tag && go.activeInHierarchy) list.Add(go);
+            return list.ToArray();
+        }
+    }
+}

@@ -1,0 +1,180 @@
+// Stands in for the Unity engine's physics components: colliders with ray tests, rigid bodies moved by forces in each fixed step (no collision detection), joints.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        private bool _enabled = true;
+
+        public bool enabled { get { return _enabled; } set { _enabled = value; } }
+
+        public bool isTrigger { get; set; }
+
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            if (!_enabled || !gameObject.activeInHierarchy) return false;
+            Vector3 point, normal;
+            if (!HitTest(ray, out point, out normal)) return false;
+            float distance = Vector3.Distance(ray.origin, point);
+            if (distance > maxDistance) return false;
+            hitInfo = new RaycastHit { point = point, normal = normal, distance = distance, collider = this };
+            return true;
+        }
+
+        internal virtual bool HitTest(Ray ray, out Vector3 point, out Vector3 normal)
+        {
+            point = normal = Vector3.zero;
+            return false;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+
+        public Vector3 size { get; set; } = Vector3.one;
+
+        // Slab test in the collider's local space, so position, rotation and scale of the transform all count.
+        internal override bool HitTest(Ray ray, out Vector3 point, out Vector3 normal)
+        {
+            point = normal = Vector3.zero;
+            var origin = transform.InverseTransformPoint(ray.origin);
+            var direction = transform.InverseTransformPoint(ray.origin + ray.direction) - origin;
+            var min = center - size * 0.5f;
+            var max = center + size * 0.5f;
+            float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
+            int axisNear = 0;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = Get(origin, axis), d = Get(direction, axis), lo = Get(min, axis), hi = Get(max, axis);
+                if (Math.Abs(d) < 1e-12f)
+                {
+                    if (o < lo || o > hi) return false;
+                    continue;
+                }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                if (t1 > t2) { var swap = t1; t1 = t2; t2 = swap; }
+                if (t1 > tNear) { tNear = t1; axisNear = axis; }
+                tFar = Math.Min(tFar, t2);
+                if (tNear > tFar || tFar < 0f) return false;
+            }
+            float t = Math.Max(tNear, 0f);
+            point = transform.TransformPoint(origin + direction * t);
+            var localNormal = Vector3.zero;
+            if (axisNear == 0) localNormal.x = -Math.Sign(direction.x);
+            else if (axisNear == 1) localNormal.y = -Math.Sign(direction.y);
+            else localNormal.z = -Math.Sign(direction.z);
+            normal = transform.TransformDirection(localNormal);
+            return true;
+        }
+
+        private static float Get(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
+    }
+
+    public class Rigidbody : Component
+    {
+        internal static readonly List<Rigidbody> All = new List<Rigidbody>();
+        private static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
+
+        private Vector3 _acceleration, _velocityChange, _angularAcceleration, _angularVelocityChange;
+
+        public Vector3 velocity { get; set; }
+
+        public Vector3 angularVelocity { get; set; }
+
+        public float mass { get; set; } = 1f;
+
+        public float drag { get; set; }
+
+        public float angularDrag { get; set; } = 0.05f;
+
+        public bool useGravity { get; set; } = true;
+
+        public bool isKinematic { get; set; }
+
+        public Vector3 centerOfMass { get; set; }
+
+        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+        internal override void Attached() { All.Add(this); }
+
+        internal override void Detached() { All.Remove(this); }
+
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            Apply(force, mode, ref _acceleration, ref _velocityChange);
+        }
+
+        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+
+        public void AddTorque(Vector3 torque, ForceMode mode)
+        {
+            Apply(torque, mode, ref _angularAcceleration, ref _angularVelocityChange);
+        }
+
+        public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+        {
+            AddForce(force, mode);
+            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+        }
+
+        // Forces and torques (the inertia taken as the mass about every axis) act over the step; impulses change the velocity at once.
+        private void Apply(Vector3 amount, ForceMode mode, ref Vector3 acceleration, ref Vector3 velocityChange)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: acceleration += amount / mass; break;
+                case ForceMode.Acceleration: acceleration += amount; break;
+                case ForceMode.Impulse: velocityChange += amount / mass; break;
+                default: velocityChange += amount; break;
+            }
+        }
+
+        internal void Step(float dt)
+        {
+            if (!gameObject.activeInHierarchy || isKinematic)
+            {
+                _acceleration = _velocityChange = _angularAcceleration = _angularVelocityChange = Vector3.zero;
+                return;
+            }
+            var v = velocity + _velocityChange + (_acceleration + (useGravity ? Gravity : Vector3.zero)) * dt;
+            velocity = v * Mathf.Clamp01(1f - drag * dt);
+            var w = angularVelocity + _angularVelocityChange + _angularAcceleration * dt;
+            angularVelocity = w * Mathf.Clamp01(1f - angularDrag * dt);
+            _acceleration = _velocityChange = _angularAcceleration = _angularVelocityChange = Vector3.zero;
+
+            transform.position += velocity * dt;
+            float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
+            if (angle > 0f) transform.rotation = Quaternion.AngleAxis(angle, angularVelocity) * transform.rotation;
+        }
+    }
+
+    public class Joint : Component
+    {
+        public Rigidbody connectedBody;
+    }
+
+    public class Collision
+    {
+        public Collision(Collider collider) { this.collider = collider; }
+
+        public Collider collider { get; private set; }
+
+        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+    }
+}
