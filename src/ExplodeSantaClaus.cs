@@ -33,7 +33,7 @@ public class ExplodeSantaClaus : MonoBehaviour {
 	void ExplodeVehicle() {
 		Instantiate(prefab, transform.position, Quaternion.identity);
 		GameObject vehicle = transform.parent.parent.gameObject;
-		ExplodeJuggernaut.PropelVehicles(vehicle);
+		ExplodeTankWaggon.PropelVehicles(vehicle);
 		SingletonMonoBehaviour<BridgeController>.Instance.PlayVehicleExplodedSound(transform);
 	}
 }

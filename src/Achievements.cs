@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's achievements. Their progress is kept in the player prefs; a completed achievement is reported once.
+/// </summary>
+[AddComponentMenu("TordeRel/Bridge/Profile/Achievements")]
+public class Achievements : SingletonMonoBehaviour<Achievements>
+{
+    public Achievement VehicleFlyingAtLeast5GridUnitsHigh = new Achievement { id = "VehicleFlyingAtLeast5GridUnitsHigh" };
+    public Achievement EmptyLevelSimulated = new Achievement { id = "EmptyLevelSimulated" };
+}
