@@ -15,14 +15,15 @@ public class SetAudioSettings  : InitializationBehaviour {
         yield return WaitAll(base.AwakeEx(), this.GetService<AudioSettings>(ref this.audioSettings));
 
         slider = GetComponent<Slider>();
+        slider.valueChanged += (sender, e) => setAudioSettings(e.value);
 
         switch(type)
         {
             case AudioSettingType.Music:
-                slider.value = audioSettings.MusicVolume; 
+                slider.SetValue(audioSettings.MusicVolume); 
                 break;
             case AudioSettingType.FX:
-                slider.value = audioSettings.FxVolume;
+                slider.SetValue(audioSettings.FxVolume);
                 break;
         }       
     }

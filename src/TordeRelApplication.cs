@@ -13,7 +13,7 @@ public abstract class TordeRelApplication : SingletonMonoBehaviour<TordeRelAppli
 	
 	public string applicationVersion;
 	public bool isDemoVersion;
-	public bool isGenuineApp { get; private set; }
+	public bool isGenuineApp { get; internal set; }
 
 	public bool isDebugLoggingStatus;
 

@@ -1,0 +1,18 @@
+namespace TordeRel.GamersNetwork
+{
+    /// <summary>
+    /// The game network of the platform (achievements).
+    /// </summary>
+    public static class GamersNetwork
+    {
+        public static void ShowAchievements()
+        {
+            GameNetwork.ShowAchievementsUI();
+        }
+
+        public static void ResetAchievements()
+        {
+            GameNetwork.ResetAllAchievements();
+        }
+    }
+}
