@@ -11,9 +11,9 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         private readonly Transform _transform;
 
-        public string tag = "Untagged";
+        public string tag { get; set; } = "Untagged";
 
-        public int layer;
+        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
 
@@ -50,14 +50,20 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+        // The components the type requires ([RequireComponent]) are added first, as in Unity.
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (required.m_Type0 != null && GetComponent(required.m_Type0) == null) AddComponent(required.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c._gameObject = this;
             _components.Add(c);
             c.Attached();
-            if (c is MonoBehaviour) Host.Behaviours.Add((MonoBehaviour)c);
-            if (c is MonoBehaviour) Host.Refresh((MonoBehaviour)c);
+            if (c is MonoBehaviour)
+            {
+                Host.Behaviours.Add((MonoBehaviour)c);
+                Host.Refresh((MonoBehaviour)c);
+            }
             return c;
         }
 

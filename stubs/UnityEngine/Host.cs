@@ -13,7 +13,7 @@ namespace UnityEngine.StandIn
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         private static readonly List<Object> _toDestroy = new List<Object>();
-        private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> _messages = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         private static List<string> _guiText = new List<string>(), _guiDrawing = new List<string>();
         private static string _guiClick;
@@ -55,7 +55,10 @@ namespace UnityEngine.StandIn
             FrameTime = 1f / 60f;
             ActiveScene = "";
             PendingScene = null;
+            UnityEngine.Time.fixedDeltaTime = 0.02f;
             Input.Clear();
+            Shader.ResetKeywords();
+            GUI.matrix = Matrix4x4.identity;
             PlayerPrefs.DeleteAll();
             SetScreen(1024, 768);
             Screen.orientation = ScreenOrientation.LandscapeLeft;
@@ -186,7 +189,7 @@ namespace UnityEngine.StandIn
 
         private static MethodInfo FindMessage(Type type, string message, int parameters)
         {
-            string key = type.AssemblyQualifiedName + ":" + message;
+            var key = (type, message, parameters);
             MethodInfo found;
             if (_messages.TryGetValue(key, out found)) return found;
             for (var t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -42,6 +42,8 @@ namespace UnityEngine
         public static void DisableKeyword(string keyword) { _keywords.Remove(keyword); }
 
         public static bool IsKeywordEnabled(string keyword) { return _keywords.Contains(keyword); }
+
+        internal static void ResetKeywords() { _keywords.Clear(); }
     }
 
     public class Material : Object
