@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using TordeRel;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using World = PersistentProfile.World;
+
+public class ApplicationTests : IDisposable
+{
+    private readonly string _oldDataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+    private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "AppTests" + Guid.NewGuid().ToString("N"));
+    private readonly List<string> _built = new List<string>();
+
+    public ApplicationTests()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _dataPath);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _oldDataPath);
+        if (Directory.Exists(_dataPath)) Directory.Delete(_dataPath, true);
+    }
+
+    // an object whose component gets its inspector values before it awakes
+    private static T Make<T>(string name, Action<T> set = null, Transform parent = null) where T : Component
+    {
+        return (T)Make(typeof(T), name, c => { if (set != null) set((T)c); }, parent);
+    }
+
+    private static Component Make(Type type, string name, Action<Component> set = null, Transform parent = null, bool keep = false)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.parent = parent;
+        if (keep) go.AddComponent<Persistent>();
+        var c = go.AddComponent(type);
+        if (set != null) set(c);
+        go.SetActive(true);
+        return c;
+    }
+
+    private static string Data(string file)
+    {
+        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", file));
+    }
+
+    private BridgeConstructorApplication Boot(bool isDemo = false)
+    {
+        var app = (BridgeConstructorApplication)Make(typeof(BridgeConstructorApplication), "Application",
+            a => ((BridgeConstructorApplication)a).isDemoVersion = isDemo, null, true);
+        Make(typeof(LevelLoader), "LevelLoader", l => ((LevelLoader)l).levelInfoTable = new TextAsset(Data("LevelInfo.txt")), null, true);
+        foreach (Type type in new[] { typeof(Cheat), typeof(PlayerProfile), typeof(RegionLoader), typeof(ScreenController),
+            typeof(Winterworld), typeof(Easterworld), typeof(Halloweenworld), typeof(Cheat).Assembly.GetType("TordeRel.Dlc1") })
+        {
+            Make(type, type.Name, null, null, true);
+        }
+        foreach (string scene in new[] { "MenuLoadingScreen", "LevelLoadingScreen", "StartMenu", "Region1Level2", "Region11Level5" })
+        {
+            string name = scene;
+            Host.Scenes[name] = () => _built.Add(name);
+        }
+        Host.RunFrame();
+        return app;
+    }
+
+    // a screen with its handler, a camera where the buttons find it and the given buttons along the x axis
+    private static T Screen<T>(params string[] buttons) where T : ButtonHandler
+    {
+        var handler = Make<T>(typeof(T).Name);
+        var camera = Make<Camera>("Camera", c => c.orthographic = true, handler.transform);
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            Make<SpriteButton>(buttons[i], b =>
+            {
+                b.gameObject.AddComponent<MeshFilter>();
+                b.gameObject.AddComponent<MeshRenderer>();
+                b.gameObject.AddComponent<tk2dSprite>();
+                b.gameObject.AddComponent<BoxCollider>();
+                b.gameObject.AddComponent<PointableWidget>();
+                b.inputAxisName = "";
+                b.transform.position = new Vector3(2f * i, 0f, 0f);
+            }, handler.transform);
+        }
+        Host.RunFrame();
+        return handler;
+    }
+
+    private static void Press(string button)
+    {
+        var camera = GameObject.Find("Camera").GetComponent<Camera>();
+        Host.SetMousePosition(camera.WorldToScreenPoint(GameObject.Find(button).transform.position));
+        Host.SetMouseButton(0, true);
+        Host.RunFrames(2);
+        Host.SetMouseButton(0, false);
+        Host.RunFrame();
+    }
+
+    private static TimeFrame Around(int offsetDays, int days)
+    {
+        DateTime start = DateTime.Now.AddDays(offsetDays);
+        if (start.Month == 2 && start.Day == 29) start = start.AddDays(-1);
+        return new TimeFrame { startMonth = start.Month, startDay = start.Day, days = days };
+    }
+
+    [Fact]
+    public void ExitConfirmationYesQuitsAndNoGoesBackToTheStartMenu()
+    {
+        Host.Reset();
+        Boot();
+        Screen<ExitConfirmationButtonHandler>("NoButton", "YesButton");
+        Press("NoButton");
+        Host.RunFrames(3);
+        Assert.Equal(new[] { "MenuLoadingScreen", "StartMenu" }, _built);
+        Assert.False(Host.HasQuit);
+
+        Screen<ExitConfirmationButtonHandler>("NoButton", "YesButton");
+        Press("YesButton");
+        Assert.True(Host.HasQuit);
+    }
+
+    [Fact]
+    public void CreditsBackButtonShowsTheStartMenuThroughTheLoadingScreen()
+    {
+        Host.Reset();
+        Boot();
+        Screen<CreditsButtonHandler>("BackButton");
+        Press("BackButton");
+        Host.RunFrames(3);
+        Assert.Equal(new[] { "MenuLoadingScreen", "StartMenu" }, _built);
+        Assert.Equal("StartMenu", ScreenController.Instance.GetCurrentScene());
+    }
+
+    [Fact]
+    public void LoadLevelGoesThroughTheLoadingSceneAndReadsTheLevelInfo()
+    {
+        Host.Reset();
+        Boot();
+        Make(typeof(ConfigurableLocalizer), "Localizer", l => ((ConfigurableLocalizer)l).localisations = new[]
+        {
+            new ConfigurableLocalizer.LanguageNameAndTextFile { name = "English", textFile = new TextAsset(Data("Localization.txt")) }
+        }, null, true);
+        int secondSceneEvents = 0;
+        ScreenController.Instance.SecondSceneLoadedEvent += (sender, args) => secondSceneEvents++;
+        LevelLoader loader = LevelLoader.Instance;
+
+        loader.LoadLevel(1, 2);
+        Host.RunFrames(3);
+        Assert.Equal(new[] { "LevelLoadingScreen", "Region1Level2" }, _built);
+        Assert.Equal(1, secondSceneEvents);
+        loader.Reset();
+        Assert.Equal(2, loader.currentLevel);
+        Assert.Equal(1, RegionLoader.Instance.currentRegion);
+        Assert.Equal("90 m", loader.GetLocalizedLevelInfoLength(1, 2));
+        Assert.True(loader.IsWoodAvailable(1, 2) && loader.IsSteelAvailable(1, 2));
+        Assert.False(loader.IsConcreteAvailable(1, 2) || loader.IsCableAvailable(1, 2));
+
+        loader.LoadLevel(11, 5);
+        Host.RunFrames(3);
+        Assert.Equal("Region11Level5", SceneManager.GetActiveScene().name);
+        loader.Reset();
+        Assert.Equal(5, loader.currentLevel);
+        Assert.Equal(11, RegionLoader.Instance.currentRegion);
+        Assert.Equal("120 m", loader.GetLocalizedLevelInfoLength(11, 5));
+        Assert.False(loader.IsCableAvailable(11, 5));
+    }
+
+    [Fact]
+    public void RegionAndLevelIndicesMapBothWays()
+    {
+        Assert.Equal(0, RegionLoader.GetGlobalLevelIndex(0, 0));
+        Assert.Equal(91, RegionLoader.GetGlobalLevelIndex(11, 5));
+        Assert.Equal(102, RegionLoader.GetGlobalLevelIndex(13, 4));
+        Assert.Equal(40, RegionLoader.GetDefaultWorldLevelCount());
+        for (int index = 0; index < 103; index++)
+        {
+            int region, level;
+            RegionLoader.GetRegionAndLevel(index, out region, out level);
+            Assert.Equal(index, RegionLoader.GetGlobalLevelIndex(region, level));
+        }
+        int r, l;
+        Assert.Throws<ArgumentOutOfRangeException>(() => RegionLoader.GetRegionAndLevel(103, out r, out l));
+        Assert.Throws<ArgumentOutOfRangeException>(() => RegionLoader.GetGlobalLevelIndex(10, 6));
+        Assert.True(RegionLoader.IsDlc1WorldRegion(7) && RegionLoader.IsWinterworldRegion(8) && RegionLoader.IsDlc2TrainsRegion(12));
+        Assert.False(RegionLoader.IsDefaultWorldRegion(5) || RegionLoader.IsHalloweenworldRegion(12));
+    }
+
+    [Fact]
+    public void CreditsNeverGoBelowZero()
+    {
+        Host.Reset();
+        Boot();
+        Assert.True(PlayerProfile.AddIngameCredits(5));
+        Assert.False(PlayerProfile.AddIngameCredits(-6));
+        Assert.Equal(5, PlayerProfile.Instance.ingameCredits);
+        Assert.True(PlayerProfile.AddIngameCredits(-5));
+        Assert.Equal(0, PlayerProfile.Instance.ingameCredits);
+    }
+
+    [Fact]
+    public void ProfileSurvivesARestartAndRestartConfirmationYesResetsIt()
+    {
+        Host.Reset();
+        Boot();
+        PlayerProfile.AddIngameCredits(12);
+        PlayerProfile.Instance.SetVehiclePassed(1, 2, VehicleId.Truck, false);
+        PlayerProfile.Instance.SetCurrentWorld(World.Dlc1);
+
+        Host.Reset();
+        Boot();
+        PlayerProfile profile = PlayerProfile.Instance;
+        Assert.True(PlayerProfile.IsPersistentProfileLoaded());
+        Assert.Equal(12, profile.ingameCredits);
+        Assert.True(profile.IsAccomplished(1, 2, false) && profile.GetLevelProfile(1, 2).IsClearedWithTrucks());
+        Assert.False(profile.IsAccomplished(1, 3, true));
+        Assert.Equal(World.Dlc1, profile.GetCurrentWorld());
+
+        Make<SavegameController>("SavegameController");
+        Screen<RestartConfirmationButtonHandler>("YesButton");
+        Press("YesButton");
+        Assert.Equal(0, profile.ingameCredits);
+        Assert.False(profile.IsAccomplished(1, 2, true));
+
+        Host.Reset();
+        Boot();
+        Assert.Equal(0, PlayerProfile.Instance.ingameCredits);
+        Assert.Equal(World.Main, PlayerProfile.Instance.GetCurrentWorld());
+    }
+
+    // a world map with a child per world under both movement hooks
+    private static WorldMapMover WorldMap()
+    {
+        return Make<WorldMapMover>("WorldMap", mover =>
+        {
+            foreach (string hook in new[] { "WorldMovementHook", "WorldNameMovementHook" })
+            {
+                var hookObject = new GameObject(hook);
+                hookObject.transform.parent = mover.transform;
+                foreach (World world in Enum.GetValues(typeof(World)))
+                {
+                    var child = new GameObject(world.ToString());
+                    child.transform.parent = hookObject.transform;
+                    child.transform.localPosition = new Vector3(10f * (int)world, 0f, 0f);
+                }
+            }
+        });
+    }
+
+    [Fact]
+    public void WorldMapMoverMovesToTheChosenWorld()
+    {
+        Host.Reset();
+        Boot();
+        WorldMapMover mover = WorldMap();
+        Assert.Equal(World.Main, mover.world);
+        mover.SetWorld(World.Dlc2Trains);
+        Host.RunSeconds(1f);
+        Assert.Equal(World.Dlc2Trains, PlayerProfile.Instance.GetCurrentWorld());
+        Assert.Equal(-20f, mover.transform.Find("WorldMovementHook").localPosition.x, 3);
+    }
+
+    [Fact]
+    public void SeasonalWorldsFollowTheirTimeFrameCheatAndDemo()
+    {
+        Host.Reset();
+        Boot();
+        Easterworld easter = Easterworld.Instance;
+        Cheat cheat = Cheat.Instance;
+        WorldMapMover mover = WorldMap();
+        easter.timeFrame = Around(100, 10);
+        mover.SetWorld(World.Easter);
+        Assert.Equal(World.Main, mover.world);
+        var visibility = Make<IsEasterworldActiveVisibility>("Visibility", v => new GameObject("Child").transform.parent = v.transform);
+        Assert.False(visibility.transform.Find("Child").gameObject.activeSelf);
+        var disable = Make<DisableIfEasterworldIsDisabled>("Banner");
+        Host.RunFrame();
+        Assert.True(disable.gameObject.activeSelf);
+
+        easter.timeFrame = Around(-2, 5);
+        Assert.True(easter.IsWorldAvailable());
+        cheat.easterworld = Cheat.State.Off;
+        Assert.False(easter.IsWorldAvailable());
+        disable = Make<DisableIfEasterworldIsDisabled>("Banner");
+        Host.RunFrame();
+        Assert.False(disable.gameObject.activeSelf);
+
+        easter.timeFrame = Around(100, 10);
+        cheat.easterworld = Cheat.State.On;
+        mover.SetWorld(World.Easter);
+        Assert.Equal(World.Easter, mover.world);
+
+        BridgeConstructorApplication.Instance.isDemoVersion = true;
+        Assert.False(easter.IsWorldAvailable());
+        Assert.False(Winterworld.Instance.IsWorldAvailable());
+    }
+
+    [Fact]
+    public void Dlc1WorldIsOfferedOnlyWhenAcquired()
+    {
+        Host.Reset();
+        Boot();
+        WorldMapMover mover = WorldMap();
+        mover.SetWorld(World.Dlc1);
+        Assert.Equal(World.Main, mover.world);
+        Cheat.Instance.unlockDlc1 = true;
+        mover.SetWorld(World.Dlc1);
+        Assert.Equal(World.Dlc1, mover.world);
+    }
+
+    [Fact]
+    public void RegionMapOffersALevelOnceTheLevelBeforeIsAccomplishedAndPlaysIt()
+    {
+        Host.Reset();
+        Boot();
+        RegionLoader.Instance.currentRegion = 1;
+        var handler = Screen<RegionMapButtonHandler>("Level2", "PlayButton");
+        Assert.Equal(0, handler.level);
+        Press("Level2");
+        Assert.Equal(0, handler.level);
+
+        PlayerProfile.Instance.SetVehiclePassed(1, 1, VehicleId.Car, true);
+        Press("Level2");
+        Assert.Equal(2, handler.level);
+        Press("PlayButton");
+        Host.RunFrames(3);
+        Assert.Equal("Region1Level2", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void NodeLinksItsPredecessors()
+    {
+        Host.Reset();
+        var level0 = new GameObject("Level0").transform;
+        level0.position = new Vector3(-4f, 0f, 0f);
+        var linkPrefab = Make<Link>("LinkPrefab", l =>
+        {
+            l.gameObject.AddComponent<MeshFilter>();
+            l.gameObject.AddComponent<MeshRenderer>();
+            l.gameObject.AddComponent<tk2dSprite>();
+            l.referenceLength = 1f;
+        });
+        var node = Make<Node>("Level1", n => { n.linkPrefab = linkPrefab; n.predecessors = new[] { level0 }; });
+        Link link = node.links[0];
+        Assert.Equal("Level0Link", link.name);
+        Assert.Equal(node.transform, link.transform.parent);
+        Assert.Equal(1f, link.GetComponent<tk2dSprite>().scale.x, 3);
+    }
+
+    [Fact]
+    public void VersionSwitchesHideTheirObjects()
+    {
+        Host.Reset();
+        Boot(isDemo: true);
+        var demoOnly = Make<DemoFreeBanner>("DemoFreeBanner");
+        var fullOnly = Make<DisableInDemo>("FullOnly");
+        var stress = Make<StressButton>("StressButton");
+        var trains = Make<DisableIfDlc2TrainsIsDisabled>("Trains");
+        var vehicle = Make<VehicleProgressVisibility>("TruckBadge", v =>
+        {
+            new GameObject("Badge").transform.parent = v.transform;
+            typeof(VehicleProgressVisibility).GetField("vehicleId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(v, VehicleId.Truck);
+        });
+        Host.RunFrames(2);
+        Assert.True(demoOnly != null && trains.gameObject.activeSelf);
+        Assert.False(fullOnly.gameObject.activeSelf);
+        Assert.True(stress == null);
+        Assert.False(vehicle.transform.Find("Badge").gameObject.activeSelf);
+
+        PlayerProfile.Instance.SetVehiclePassed(0, 0, VehicleId.Truck, false);
+        Assert.True(vehicle.transform.Find("Badge").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SynchronizedWithCloudOnceTheCloudStorageHasSynchronized()
+    {
+        Host.Reset();
+        Make<BridgeConstructor.BridgeConstructorCloudStorageConfiguration>("CloudStorageConfiguration");
+        Make<TordeRel.CloudStorage.CloudStorage>("CloudStorage");
+        var app = Boot();
+        Assert.False(app.IsSynchronizedWithCloud);
+        Host.RunSeconds(2f);
+        Assert.True(app.IsSynchronizedWithCloud);
+    }
+}
