@@ -31,17 +31,24 @@ public class WidgetTests
         return root.AddComponent<RecordingHandler>();
     }
 
-    static SpriteButton AddButton(Transform parent, string name, float x, KeyCode key = KeyCode.None, bool toggle = false)
+    // An inactive widget 100 x 50 wide at (x, 0): the caller adds its components, then activates it.
+    static GameObject Widget(Transform parent, string name, float x)
     {
         var go = new GameObject(name);
         go.SetActive(false);
         go.transform.parent = parent;
         go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<PointableWidget>();
+        go.AddComponent<BoxCollider>().size = new Vector3(100, 50, 1);
+        return go;
+    }
+
+    static SpriteButton AddButton(Transform parent, string name, float x, KeyCode key = KeyCode.None, bool toggle = false)
+    {
+        var go = Widget(parent, name, x);
         var collection = go.AddComponent<tk2dSpriteCollectionData>();
         collection.spriteDefinitions = new[] { Sprite("button_up"), Sprite("button_down"), Sprite("button_disabled") };
         go.AddComponent<tk2dSprite>().collection = collection;
-        go.AddComponent<PointableWidget>();
-        go.AddComponent<BoxCollider>().size = new Vector3(100, 50, 1);
         var button = go.AddComponent<SpriteButton>();
         button.inputAxisName = "";
         button.key = key;
@@ -169,6 +176,43 @@ public class WidgetTests
     }
 
     [Fact]
+    public void AnimatedButtonsPlayTheirDownThenUpClips()
+    {
+        Host.Reset();
+        GameObject root;
+        var handler = Scene(out root);
+        var spriteButton = Widget(root.transform, "Sprite", 0);
+        var sprite = spriteButton.AddComponent<tk2dAnimatedSprite>();
+        sprite.clipNames = new[] { "button_up", "button_down" };
+        spriteButton.AddComponent<AnimatedSpriteButton>().inputAxisName = "";
+        spriteButton.SetActive(true);
+        var meshButton = Widget(root.transform, "Mesh", 200);
+        var animation = meshButton.AddComponent<Animation>();
+        new GameObject("On").AddComponent<TordeRel.ActiveElement>().transform.parent = meshButton.transform;
+        new GameObject("Off").AddComponent<TordeRel.InactiveElement>().transform.parent = meshButton.transform;
+        var mesh = meshButton.AddComponent<AnimatedMeshButton>();
+        mesh.inputAxisName = "";
+        mesh.upAnimation = new AnimationClip { name = "up" };
+        mesh.downAnimation = new AnimationClip { name = "down" };
+        meshButton.SetActive(true);
+        root.SetActive(true);
+        Mouse(Outside);
+
+        Mouse(Centre);
+        MouseButton(true);
+        Assert.Equal("button_down", sprite.CurrentClipName);
+        MouseButton(false);
+        Assert.Equal("button_up", sprite.CurrentClipName);
+
+        Mouse(Centre + new Vector3(200, 0, 0));
+        MouseButton(true);
+        Assert.True(animation.IsPlaying("down"));
+        MouseButton(false);
+        Assert.True(animation.IsPlaying("up"));
+        Assert.Equal(new[] { "pressed Sprite", "pressed Mesh" }, handler.events.FindAll(e => e.StartsWith("pressed")));
+    }
+
+    [Fact]
     public void SliderFollowsDragWithinItsWidthAndReportsValues()
     {
         Host.Reset();
@@ -220,10 +264,7 @@ public class WidgetTests
         label.transform.parent = tooltipObject.transform;
         tooltip.label = label.AddComponent<tk2dTextMesh>();
         tooltipObject.SetActive(true);
-        var widget = new GameObject("SteelButton");
-        widget.SetActive(false);
-        widget.AddComponent<PointableWidget>();
-        widget.AddComponent<BoxCollider>().size = new Vector3(100, 50, 1);
+        var widget = Widget(null, "SteelButton", 0);
         widget.AddComponent<BridgeTooltipWidget>().tip = BridgeTooltip.Tip.Steel;
         widget.SetActive(true);
         Mouse(Outside);
