@@ -74,27 +74,35 @@ public class ApplicationTests : IDisposable
         var handler = Make<T>(typeof(T).Name);
         var camera = Make<Camera>("Camera", c => c.orthographic = true, handler.transform);
         camera.transform.position = new Vector3(0f, 0f, -10f);
-        for (int i = 0; i < buttons.Length; i++)
-        {
-            Make<SpriteButton>(buttons[i], b =>
-            {
-                b.gameObject.AddComponent<MeshFilter>();
-                b.gameObject.AddComponent<MeshRenderer>();
-                b.gameObject.AddComponent<tk2dSprite>();
-                b.gameObject.AddComponent<BoxCollider>();
-                b.gameObject.AddComponent<PointableWidget>();
-                b.inputAxisName = "";
-                b.transform.position = new Vector3(2f * i, 0f, 0f);
-            }, handler.transform);
-        }
+        for (int i = 0; i < buttons.Length; i++) AddButton(buttons[i], handler.transform, i);
         Host.RunFrame();
         return handler;
     }
 
+    private static SpriteButton AddButton(string name, Transform parent, int x, Action<SpriteButton> set = null)
+    {
+        return Make<SpriteButton>(name, b =>
+        {
+            b.gameObject.AddComponent<MeshFilter>();
+            b.gameObject.AddComponent<MeshRenderer>();
+            b.gameObject.AddComponent<tk2dSprite>();
+            b.gameObject.AddComponent<BoxCollider>();
+            b.gameObject.AddComponent<PointableWidget>();
+            b.inputAxisName = "";
+            b.transform.localPosition = new Vector3(2f * x, 0f, 0f);
+            if (set != null) set(b);
+        }, parent);
+    }
+
     private static void Press(string button)
     {
+        Press(GameObject.Find(button).transform);
+    }
+
+    private static void Press(Transform button)
+    {
         var camera = GameObject.Find("Camera").GetComponent<Camera>();
-        Host.SetMousePosition(camera.WorldToScreenPoint(GameObject.Find(button).transform.position));
+        Host.SetMousePosition(camera.WorldToScreenPoint(button.position));
         Host.SetMouseButton(0, true);
         Host.RunFrames(2);
         Host.SetMouseButton(0, false);
@@ -385,5 +393,68 @@ public class ApplicationTests : IDisposable
         Assert.False(app.IsSynchronizedWithCloud);
         Host.RunSeconds(2f);
         Assert.True(app.IsSynchronizedWithCloud);
+    }
+
+    [Fact]
+    public void RegionScreenOpensTheLoadPanelOfTheChosenLevelAndGoesBack()
+    {
+        Host.Reset();
+        Boot();
+        Make(typeof(SavegameController), "SavegameController", null, null, true);
+        Make<DefaultScreenshots>("DefaultScreenshots");
+        RegionLoader.Instance.currentRegion = 2;
+        string slot = SavegameController.Instance.GetSavegamePath(SavegameController.GetPersistentDataPath(), 2, 0, 1);
+        Directory.CreateDirectory(Path.GetDirectoryName(slot));
+        File.WriteAllBytes(slot, new byte[0]);
+        var panel = Make<LoadBridgeButtonHandler>("LoadBridgePrefab", h =>
+        {
+            h.transform.position = new Vector3(100f, 0f, 0f);
+            h.screenshotPane = Make<MeshRenderer>("ScreenshotPane", null, h.transform).transform;
+            h.slotButtonGroup = Make<ToggleButtonGroupHandler>("Slots", null, h.transform).transform;
+            for (int i = 0; i < 5; i++) AddButton("Savegame" + i + "Button", h.slotButtonGroup, i, b => b.isToggleButton = true);
+            AddButton("BackButton", h.transform, 6);
+        });
+        SpriteButton loadButton = null;
+        var region = Make<RegionGUI>("Region2", gui =>
+        {
+            gui.loadBridgePrefab = panel.gameObject;
+            gui.regionMapPrefab = new GameObject("RegionMapPrefab");
+            new GameObject("CenterCenter").transform.parent = gui.transform;
+            var map = Make<ScreenEdgeLayout>("Map", layout =>
+            {
+                foreach (string edge in new[] { "UpperLeft", "UpperCenter", "UpperRight", "CenterLeft", "CenterCenter", "CenterRight", "LowerLeft", "LowerCenter", "LowerRight" })
+                    new GameObject(edge).transform.parent = layout.transform;
+                layout.GUICamera = Make<Camera>("Camera", c => c.orthographic = true, layout.transform);
+                layout.GUICamera.transform.localPosition = new Vector3(0f, 0f, -10f);
+                layout.gameObject.AddComponent<RegionMapButtonHandler>();
+                loadButton = AddButton("LoadButton", layout.transform, 0);
+            }, gui.transform);
+        });
+        Host.RunFrame();
+        Transform loadBridge = region.transform.Find("LoadBridge");
+        Assert.False(loadBridge.Find("BackButton").GetComponent<SpriteButton>().enabled);
+
+        Press(loadButton.transform);
+        Assert.False(loadButton.enabled);
+        Assert.True(loadBridge.Find("Slots/Savegame1Button").GetComponent<SpriteButton>().isEnabled);
+        Assert.False(loadBridge.Find("Slots/Savegame0Button").GetComponent<SpriteButton>().isEnabled);
+
+        Press(loadBridge.Find("BackButton"));
+        Assert.True(loadButton.enabled);
+    }
+
+    [Fact]
+    public void NewLabelGoesAwayForGoodOnceItsButtonIsPressed()
+    {
+        Host.Reset();
+        Boot();
+        Screen<CreditsButtonHandler>("URLButton");
+        Transform button = GameObject.Find("URLButton").transform;
+        var label = Make<NewLabel>("NewLabel", null, button);
+        Press("URLButton");
+        Assert.True(label == null);
+        label = Make<NewLabel>("NewLabel", null, button);
+        Host.RunFrame();
+        Assert.True(label == null);
     }
 }
