@@ -46,8 +46,6 @@ namespace UnityEngine
             Host.RefreshTree(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         // The components the type requires ([RequireComponent]) are added first, as in Unity.
@@ -81,13 +79,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            Collect(this, list, false, true);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             var all = GetComponentsInChildren<T>(false);
@@ -100,7 +91,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
-            Collect(this, list, includeInactive, false);
+            Collect(this, list, includeInactive);
             return list.ToArray();
         }
 
@@ -115,14 +106,13 @@ namespace UnityEngine
             return default(T);
         }
 
-        private static void Collect<T>(GameObject go, List<T> list, bool includeInactive, bool selfOnly)
+        private static void Collect<T>(GameObject go, List<T> list, bool includeInactive)
         {
-            if (!selfOnly && !includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeInHierarchy) return;
             foreach (var c in go._components)
                 if (!c._destroyed && c is T) list.Add((T)(object)c);
-            if (selfOnly) return;
             foreach (var child in go._transform._children)
-                Collect(child._gameObject, list, includeInactive, false);
+                Collect(child._gameObject, list, includeInactive);
         }
 
         // By name among active objects; a name with '/' is a path from a root object.

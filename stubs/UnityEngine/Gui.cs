@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Host.GuiDraw(text, true); }
 
-        public static void Label(string text, params GUILayoutOption[] options) { Host.GuiDraw(text, false); }
-
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Host.GuiDraw(text, false); }
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }

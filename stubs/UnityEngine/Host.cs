@@ -450,11 +450,13 @@ namespace UnityEngine.StandIn
             return clone;
         }
 
+        // Every field but readonly, [NonSerialized] and delegate ones (event subscribers stay with the original).
         private static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
             for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from), map));
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        f.SetValue(to, Remap(f.GetValue(from), map));
         }
 
         private static object Remap(object value, Dictionary<Object, Object> map)

@@ -96,10 +96,6 @@ namespace UnityEngine
             found.CopyTo(result);
             return result;
         }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
     }
 
     public class Component : Object
@@ -115,8 +111,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 
@@ -145,8 +139,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour) Host.Refresh((MonoBehaviour)this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return _enabled && _gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -166,9 +158,7 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
-        public void StopAllCoroutines()
+        internal void StopAllCoroutines()
         {
             foreach (var co in Host.Coroutines.ToArray())
                 if (co._owner == this) co.Stop();

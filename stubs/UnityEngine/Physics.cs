@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
@@ -80,6 +78,7 @@ namespace UnityEngine
     {
         internal static readonly List<Rigidbody> All = new List<Rigidbody>();
         private static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
+        private const float AngularDrag = 0.05f;
 
         private Vector3 _acceleration, _velocityChange, _angularAcceleration, _angularVelocityChange;
 
@@ -91,32 +90,19 @@ namespace UnityEngine
 
         public float drag { get; set; }
 
-        public float angularDrag { get; set; } = 0.05f;
-
         public bool useGravity { get; set; } = true;
 
         public bool isKinematic { get; set; }
 
         public Vector3 centerOfMass { get; set; }
 
-        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         internal override void Attached() { All.Add(this); }
 
         internal override void Detached() { All.Remove(this); }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            Apply(force, mode, ref _acceleration, ref _velocityChange);
-        }
-
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+        public void AddForce(Vector3 force) { Apply(force, ForceMode.Force, ref _acceleration, ref _velocityChange); }
 
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
@@ -125,12 +111,10 @@ namespace UnityEngine
 
         public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
 
-        public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
-
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
         {
-            AddForce(force, mode);
-            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+            Apply(force, mode, ref _acceleration, ref _velocityChange);
+            AddTorque(Vector3.Cross(position - transform.TransformPoint(centerOfMass), force), mode);
         }
 
         // Forces and torques (the inertia taken as the mass about every axis) act over the step; impulses change the velocity at once.
@@ -155,7 +139,7 @@ namespace UnityEngine
             var v = velocity + _velocityChange + (_acceleration + (useGravity ? Gravity : Vector3.zero)) * dt;
             velocity = v * Mathf.Clamp01(1f - drag * dt);
             var w = angularVelocity + _angularVelocityChange + _angularAcceleration * dt;
-            angularVelocity = w * Mathf.Clamp01(1f - angularDrag * dt);
+            angularVelocity = w * Mathf.Clamp01(1f - AngularDrag * dt);
             _acceleration = _velocityChange = _angularAcceleration = _angularVelocityChange = Vector3.zero;
 
             transform.position += velocity * dt;
@@ -169,12 +153,9 @@ namespace UnityEngine
         public Rigidbody connectedBody;
     }
 
+    // Sent with collision messages; there is no collision detection here, so none is made.
     public class Collision
     {
-        public Collision(Collider collider) { this.collider = collider; }
-
-        public Collider collider { get; private set; }
-
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+        public Collider collider { get; internal set; }
     }
 }

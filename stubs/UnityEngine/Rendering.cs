@@ -2,10 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Text;
-using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -69,11 +66,7 @@ namespace UnityEngine
 
         public Vector2 mainTextureScale { get; set; }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
         public void SetColor(string name, Color value) { _colors[name] = value; }
-
-        public Color GetColor(string name) { Color c; return _colors.TryGetValue(name, out c) ? c : Color.white; }
 
         public void SetFloat(string name, float value) { _floats[name] = value; }
 
@@ -84,147 +77,34 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
+        public int width { get; internal set; }
 
-        public virtual int height { get; set; }
+        public int height { get; internal set; }
     }
 
     public sealed class Texture2D : Texture
     {
-        internal Color[] _pixels;
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            Resize(width, height);
-            format = textureFormat;
-        }
-
-        public TextureFormat format { get; private set; }
-
-        internal void Resize(int width, int height)
-        {
             this.width = width;
             this.height = height;
-            _pixels = new Color[width * height];
         }
-
-        public Color GetPixel(int x, int y) { return _pixels[y * width + x]; }
-
-        public void SetPixel(int x, int y, Color color) { _pixels[y * width + x] = color; }
-
-        public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-
-        public void SetPixels(Color[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); }
-
-        public void Apply() { }
     }
 
-    // PNG as 8-bit RGBA rows without filters, zlib-compressed.
+    // Nothing is drawn here, so an image only gives the texture its size.
     public static class ImageConversion
     {
-        private static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
-
-        public static byte[] EncodeToPNG(this Texture2D tex)
-        {
-            var raw = new MemoryStream();
-            for (int y = tex.height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < tex.width; x++)
-                {
-                    var c = tex.GetPixel(x, y);
-                    foreach (var v in new[] { c.r, c.g, c.b, c.a }) raw.WriteByte((byte)Math.Round(Mathf.Clamp01(v) * 255f));
-                }
-            }
-            var data = new MemoryStream();
-            using (var z = new ZLibStream(data, CompressionLevel.Optimal, true)) raw.WriteTo(z);
-            var png = new MemoryStream();
-            png.Write(Signature, 0, 8);
-            var header = new byte[13];
-            WriteInt(header, 0, tex.width);
-            WriteInt(header, 4, tex.height);
-            header[8] = 8;
-            header[9] = 6;
-            WriteChunk(png, "IHDR", header);
-            WriteChunk(png, "IDAT", data.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        // Reads the size of any PNG, and the pixels of the unfiltered 8-bit RGBA ones EncodeToPNG writes.
+        // A PNG: the signature, then the IHDR chunk with the width and height.
         public static bool LoadImage(this Texture2D tex, byte[] data)
         {
-            if (data == null || data.Length < 33) return false;
-            for (int i = 0; i < 8; i++) if (data[i] != Signature[i]) return false;
-            int width = ReadInt(data, 16), height = ReadInt(data, 20);
-            bool rgba8 = data[24] == 8 && data[25] == 6;
-            var idat = new MemoryStream();
-            for (int pos = 8; pos + 8 <= data.Length;)
-            {
-                int length = ReadInt(data, pos);
-                if (Encoding.ASCII.GetString(data, pos + 4, 4) == "IDAT") idat.Write(data, pos + 8, length);
-                pos += 12 + length;
-            }
-            tex.Resize(width, height);
-            if (!rgba8) return true;
-            var raw = new MemoryStream();
-            idat.Position = 0;
-            try
-            {
-                using (var z = new ZLibStream(idat, CompressionMode.Decompress)) z.CopyTo(raw);
-            }
-            catch (InvalidDataException)
-            {
-                return false;
-            }
-            var bytes = raw.ToArray();
-            int stride = width * 4 + 1;
-            if (bytes.Length < stride * height) return false;
-            for (int row = 0; row < height; row++)
-            {
-                if (bytes[row * stride] != 0) continue;
-                for (int x = 0; x < width; x++)
-                {
-                    int p = row * stride + 1 + x * 4;
-                    tex.SetPixel(x, height - 1 - row, new Color(bytes[p] / 255f, bytes[p + 1] / 255f, bytes[p + 2] / 255f, bytes[p + 3] / 255f));
-                }
-            }
+            byte[] signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+            if (data == null || data.Length < 24 || Encoding.ASCII.GetString(data, 12, 4) != "IHDR") return false;
+            for (int i = 0; i < 8; i++) if (data[i] != signature[i]) return false;
+            tex.width = ReadInt(data, 16);
+            tex.height = ReadInt(data, 20);
             return true;
-        }
-
-        private static void WriteChunk(Stream png, string type, byte[] data)
-        {
-            var length = new byte[4];
-            WriteInt(length, 0, data.Length);
-            png.Write(length, 0, 4);
-            var body = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
-            data.CopyTo(body, 4);
-            png.Write(body, 0, body.Length);
-            var crc = new byte[4];
-            WriteInt(crc, 0, (int)Crc32(body));
-            png.Write(crc, 0, 4);
-        }
-
-        private static uint Crc32(byte[] bytes)
-        {
-            uint crc = 0xFFFFFFFF;
-            foreach (var b in bytes)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            return ~crc;
-        }
-
-        private static void WriteInt(byte[] buffer, int offset, int value)
-        {
-            buffer[offset] = (byte)(value >> 24);
-            buffer[offset + 1] = (byte)(value >> 16);
-            buffer[offset + 2] = (byte)(value >> 8);
-            buffer[offset + 3] = (byte)value;
         }
 
         private static int ReadInt(byte[] buffer, int offset)
@@ -239,20 +119,16 @@ namespace UnityEngine
 
         public Color[] colors { get; set; } = new Color[0];
 
-        public int[] triangles { get; set; } = new int[0];
-
         internal override Object CloneAsset()
         {
-            return new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), colors = (Color[])colors.Clone(), triangles = (int[])triangles.Clone() };
+            return new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), colors = (Color[])colors.Clone() };
         }
     }
 
     public sealed class MeshFilter : Component
     {
         private Mesh _mesh;
-        private MeshFilter _meshOwner;
-
-        public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; _meshOwner = null; } }
+        [NonSerialized] private MeshFilter _meshOwner;
 
         // As in Unity, the first read gives this filter its own copy of the shared mesh.
         public Mesh mesh
@@ -266,7 +142,7 @@ namespace UnityEngine
                 }
                 return _mesh;
             }
-            set { sharedMesh = value; }
+            set { _mesh = value; _meshOwner = null; }
         }
     }
 
@@ -274,31 +150,23 @@ namespace UnityEngine
     {
         private bool _enabled = true;
         private Material[] _materials = new Material[0];
-        private Renderer _materialsOwner;
+        [NonSerialized] private Renderer _materialsOwner;
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
         public int lightmapIndex { get; set; } = -1;
 
-        public bool isPartOfStaticBatch { get; internal set; }
-
         public Material sharedMaterial
         {
             get { return _materials.Length > 0 ? _materials[0] : null; }
-            set { sharedMaterials = new[] { value }; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])_materials.Clone(); }
-            set { _materials = (Material[])value.Clone(); _materialsOwner = null; }
+            set { materials = new[] { value }; }
         }
 
         // As in Unity, the first read gives this renderer its own copies of the shared materials.
         public Material material
         {
             get { var all = materials; return all.Length > 0 ? all[0] : null; }
-            set { sharedMaterial = value; }
+            set { materials = new[] { value }; }
         }
 
         public Material[] materials
@@ -313,7 +181,7 @@ namespace UnityEngine
                 }
                 return (Material[])_materials.Clone();
             }
-            set { sharedMaterials = value; }
+            set { _materials = (Material[])value.Clone(); _materialsOwner = null; }
         }
     }
 
@@ -331,11 +199,7 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public CameraClearFlags clearFlags { get; set; }
-
-        public Color backgroundColor { get; set; }
 
         // Width over height of the screen unless set.
         public float aspect
@@ -343,8 +207,6 @@ namespace UnityEngine
             get { return _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; }
             set { _aspect = value; }
         }
-
-        public void ResetAspect() { _aspect = -1f; }
 
         // The first enabled camera tagged "MainCamera" on an active object.
         public static Camera main
@@ -408,8 +270,6 @@ namespace UnityEngine
     {
         // The clip's length in seconds, as its asset gives it.
         public float length { get; set; }
-
-        public WrapMode wrapMode { get; set; }
     }
 
     public sealed class AnimationState
@@ -427,8 +287,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
 
         public bool enabled { get; set; }
-
-        public float length { get { return clip != null ? clip.length : 0f; } }
 
         internal AnimationState Copy()
         {

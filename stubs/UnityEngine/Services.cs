@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public static void Log(object message) { Console.WriteLine(message); }
 
-        public static void Log(object message, Object context) { Console.WriteLine(message); }
-
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 
         public static void LogWarning(object message, Object context) { Console.WriteLine("Warning: " + message + " (" + context + ")"); }
@@ -23,8 +21,6 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
         public static void LogError(object message, Object context) { Console.WriteLine("Error: " + message + " (" + context + ")"); }
-
-        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
     public class Application
@@ -100,8 +96,6 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
 
-        public static Touch GetTouch(int index) { return _touches[index]; }
-
         public static bool GetMouseButton(int button) { return Get(1000 + button); }
 
         public static bool GetMouseButtonDown(int button) { return Get(1000 + button) && ChangedThisFrame(1000 + button); }
@@ -111,8 +105,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return Get((int)key); }
 
         public static bool GetKeyDown(KeyCode key) { return Get((int)key) && ChangedThisFrame((int)key); }
-
-        public static bool GetKeyUp(KeyCode key) { return !Get((int)key) && ChangedThisFrame((int)key); }
 
         public static bool GetButtonDown(string buttonName)
         {
@@ -128,7 +120,7 @@ namespace UnityEngine
     {
         internal static int _width = 1024, _height = 768;
         internal static Rect _safeArea = new Rect(0f, 0f, 1024f, 768f);
-        private static ScreenOrientation _orientation;
+        private static ScreenOrientation _orientation = ScreenOrientation.LandscapeLeft;
 
         public static int width { get { return _width; } }
 
@@ -162,33 +154,17 @@ namespace UnityEngine
 
     public sealed class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private static readonly Dictionary<string, int> _values = new Dictionary<string, int>();
 
         public static int GetInt(string key, int defaultValue)
         {
-            object value;
-            return _values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+            int value;
+            return _values.TryGetValue(key, out value) ? value : defaultValue;
         }
-
-        public static int GetInt(string key) { return GetInt(key, 0); }
 
         public static void SetInt(string key, int value) { _values[key] = value; }
 
-        public static string GetString(string key, string defaultValue)
-        {
-            object value;
-            return _values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
-        }
-
-        public static void SetString(string key, string value) { _values[key] = value; }
-
-        public static bool HasKey(string key) { return _values.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { _values.Remove(key); }
-
         public static void DeleteAll() { _values.Clear(); }
-
-        public static void Save() { }
     }
 
     public sealed class QualitySettings
@@ -225,13 +201,8 @@ namespace UnityEngine
 
     public sealed class StaticBatchingUtility
     {
-        // Combining only changes how the meshes are drawn: their renderers become part of a static batch.
-        public static void Combine(GameObject[] gos, GameObject staticBatchRoot)
-        {
-            foreach (var go in gos)
-                if (go != null)
-                    foreach (var r in go.GetComponents<Renderer>()) r.isPartOfStaticBatch = true;
-        }
+        // Combining only changes how the meshes are drawn, and nothing is drawn here: the objects stay as they are.
+        public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
     }
 }
 

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
 
-        public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
-
         public Vector3 position
         {
             get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
@@ -34,15 +32,11 @@ namespace UnityEngine
             set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
-        public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
+        private Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
 
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        internal Vector3 forward { get { return rotation * Vector3.forward; } }
 
         // Setting the parent keeps the world position, rotation and scale, as in Unity.
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
@@ -59,9 +53,7 @@ namespace UnityEngine
 
         public int childCount { get { return _children.Count; } }
 
-        public void SetParent(Transform parent) { SetParent(parent, true); }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
+        internal void SetParent(Transform parent, bool worldPositionStays)
         {
             if (parent == _parent) return;
             for (var t = parent; t != null; t = t._parent)
@@ -105,21 +97,19 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             var p = _localRotation * Vector3.Scale(_localScale, point) + _localPosition;
             return _parent == null ? p : _parent.TransformPoint(p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             var p = _parent == null ? point : _parent.InverseTransformPoint(point);
             return Divide(Quaternion.Inverse(_localRotation) * (p - _localPosition), _localScale);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
+        internal Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 
