@@ -189,13 +189,11 @@ public class PlayerProfile : SingletonMonoBehaviour<PlayerProfile>
         Save();
     }
 
-    public void Save()
-    {
-        if (!_isLoaded)
-        {
-            return;
-        }
+    #endregion
+    #region Private
 
+    private void Save()
+    {
         string directory = Application.persistentDataPath;
         if (!Directory.Exists(directory))
         {
@@ -203,9 +201,6 @@ public class PlayerProfile : SingletonMonoBehaviour<PlayerProfile>
         }
         CloudStorage.WriteAllBytes(GetProfilePath(), _profile.Serialize());
     }
-
-    #endregion
-    #region Private
 
     private static string GetProfilePath()
     {

@@ -156,11 +156,16 @@ public class ApplicationTests : IDisposable
         int secondSceneEvents = 0;
         ScreenController.Instance.SecondSceneLoadedEvent += (sender, args) => secondSceneEvents++;
         LevelLoader loader = LevelLoader.Instance;
+        Host.Scenes["Region1Level2"] = () => { _built.Add("Region1Level2"); new GameObject("Level").AddComponent<LevelController>(); };
 
         loader.LoadLevel(1, 2);
         Host.RunFrames(3);
         Assert.Equal(new[] { "LevelLoadingScreen", "Region1Level2" }, _built);
         Assert.Equal(1, secondSceneEvents);
+        // a truck passes the goal: the profile records it for the level
+        var accomplished = (Action<VehicleId>)typeof(LevelController).GetField("Accomplished", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelController.Instance);
+        accomplished(VehicleId.Truck);
+        Assert.Equal(VehicleId.Truck, PlayerProfile.Instance.GetMaximumVehicleId(1, 2));
         loader.Reset();
         Assert.Equal(2, loader.currentLevel);
         Assert.Equal(1, RegionLoader.Instance.currentRegion);
@@ -238,6 +243,13 @@ public class ApplicationTests : IDisposable
         Boot();
         Assert.Equal(0, PlayerProfile.Instance.ingameCredits);
         Assert.Equal(World.Main, PlayerProfile.Instance.GetCurrentWorld());
+
+        PlayerProfile.AddIngameCredits(3);
+        File.WriteAllBytes(Path.Combine(_dataPath, "Profile.dat"), new byte[] { 1, 0, 0, 0, 7 });
+        Host.Reset();
+        Boot();
+        Assert.True(PlayerProfile.IsPersistentProfileLoaded());
+        Assert.Equal(0, PlayerProfile.Instance.ingameCredits);
     }
 
     // a world map with a child per world under both movement hooks

@@ -36,10 +36,7 @@ namespace TordeRel
 
         public void Set(int value)
         {
-            lock (_random)
-            {
-                _key = _random.Next();
-            }
+            _key = _random.Next();
             _masked = value ^ _key;
             _check = unchecked(value * checkFactor) ^ _key;
         }
