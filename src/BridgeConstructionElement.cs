@@ -30,7 +30,13 @@ public abstract class BridgeConstructionElement : MonoBehaviour
     {
         _transform = transform;
         _rigidbody = GetComponent<Rigidbody>();
+        if (_rigidbody)
+        {
+            // The bridge applies its own gravity (BridgeController.GetGravityAcceleration).
+            _rigidbody.useGravity = false;
+        }
         bridgeController = BridgeController.Instance;
+        EnableRigidbody(false);
     }
 
     public bool isRigidbodyEnabled
@@ -94,14 +100,18 @@ public abstract class BridgeConstructionElement : MonoBehaviour
     }
 
     /// <summary>
-    /// A disabled rigidbody is held in place: the physics step leaves it where the bridge puts it.
+    /// A disabled rigidbody is kinematic: the physics step leaves it where the bridge puts it.
     /// </summary>
     protected void EnableRigidbody(bool enable)
     {
         _isRigidbodyEnabled = enable;
-        if (_rigidbody && !enable)
+        if (_rigidbody)
         {
-            _rigidbody.velocity = Vector3.zero;
+            _rigidbody.isKinematic = !enable;
+            if (!enable)
+            {
+                _rigidbody.velocity = Vector3.zero;
+            }
         }
     }
 }

@@ -66,9 +66,9 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     public float Cable_Stiffness = 2000.0f;
     public float Concrete_Stiffness = 6000.0f;
 
-    public float Wood_BreakForce = 60.0f;
-    public float Steel_BreakForce = 150.0f;
-    public float Cable_BreakForce = 150.0f;
+    public float Wood_BreakForce = 100.0f;
+    public float Steel_BreakForce = 250.0f;
+    public float Cable_BreakForce = 250.0f;
     public float Concrete_BreakForce = 1000.0f;
 
     public float MaximumLinkLength = 2.0f;
@@ -77,7 +77,7 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     public float MinOverlappingLinkJointDistance = 0.2f;
 
     public float gravity = 9.81f;
-    public float linkDamping = 4.0f;
+    public float linkDamping = 10.0f;
     [Tooltip("Maximum speed of vehicles and broken links in world units per second")]
     public float maximumVelocity = 40.0f;
     public float LinkForceSmoothFactor = 3.0f;
@@ -290,6 +290,7 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
         }
 
         GameObject linkObject = (GameObject)Instantiate(prefab, CoordWorld(posFrom), Quaternion.identity);
+        linkObject.SetActive(true);
         BridgeLink link = linkObject.GetComponent<BridgeLink>();
         link.Init(linkType, jointFrom, jointTo, trackMode, isBuildingUI);
 
@@ -794,6 +795,7 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     BridgeJoint _CreateJoint(Vector2 position, bool grounded, bool isBuildingUI)
     {
         GameObject jointObject = (GameObject)Instantiate(BridgeJointPrefab, CoordWorld(position), Quaternion.identity);
+        jointObject.SetActive(true);
         BridgeJoint joint = jointObject.GetComponent<BridgeJoint>();
         joint.Init(position, grounded, isBuildingUI);
         _joints.Add(joint);

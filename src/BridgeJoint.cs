@@ -11,6 +11,8 @@ public class BridgeJoint : BridgeConstructionElement
     public static bool pinAllJoints = false;
 
     public float Mass = 0.1f;
+    [Tooltip("Damping of the joint's velocity (air), per second")]
+    public float Damping = 0.5f;
 
     public bool Grounded { get; private set; }
 
@@ -127,6 +129,7 @@ public class BridgeJoint : BridgeConstructionElement
     {
         if (!isRigidbodyEnabled)
         {
+            _externalForce = Vector2.zero;
             return;
         }
         if (pinAllJoints)
@@ -139,8 +142,8 @@ public class BridgeJoint : BridgeConstructionElement
         float mass = GetMass();
         _rigidbody.mass = mass;
 
-        Vector2 force = gravity * mass + _externalForce;
         Vector2 velocity = GetVelocity();
+        Vector2 force = (gravity - velocity * Damping) * mass + _externalForce;
         foreach (BridgeLink link in _links)
         {
             if (link.IsBroken())

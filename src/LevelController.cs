@@ -132,7 +132,8 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         {
             if (vehicle.vehicleId == currentVehicleId && vehicle.prefab != null)
             {
-                _vehicleInstance = (GameObject)Instantiate(vehicle.prefab, BridgeController.CoordWorld(vehicleStartPosition), Quaternion.identity);
+                _vehicleInstance = (GameObject)Instantiate(vehicle.prefab, BridgeController.CoordWorld(vehicleStartPosition), vehicle.prefab.transform.rotation);
+                _vehicleInstance.SetActive(true);
                 _vehicleInstanceId = vehicle.vehicleId;
                 _isVehicleAccomplished = false;
                 return;

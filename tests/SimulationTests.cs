@@ -1,0 +1,201 @@
+using System.IO;
+using System.Linq;
+using TordeRel;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Holds a wheel's body on the wheel, as the wheel's hinge joint does in a vehicle prefab (the engine stand-in has no
+// joint constraints).
+public class WheelAxleForTests : MonoBehaviour
+{
+    public Rigidbody wheel;
+    public Vector3 offset;
+
+    void FixedUpdate()
+    {
+        var body = GetComponent<Rigidbody>();
+        var position = wheel.position;
+        body.position = position - offset;
+        body.velocity = wheel.velocity;
+        wheel.position = position;
+    }
+}
+
+public class SimulationTests
+{
+    static readonly Vector2 left = new Vector2(-4f, 0f);
+
+    static void Road(BridgeController bridge, BridgeLinkType type, params float[] xs)
+    {
+        for (int i = 1; i < xs.Length; i++)
+        {
+            bridge.AddLink(type, new Vector2(xs[i - 1], 0f), new Vector2(xs[i], 0f), BuildTrackMode.Track, false, true, false);
+        }
+    }
+
+    static Ingame Simulated(BridgeLevel l)
+    {
+        l.Button("SimulateButton", -3f);
+        l.Button("EditButton", 3f);
+        l.Press("SimulateButton");
+        return l.ingame;
+    }
+
+    [Fact]
+    public void SimulatePressLetsTheRoadSagUntilItsLinksBreakAndFall()
+    {
+        Host.Reset();
+        var l = BridgeLevel.Load();
+        Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
+        var middle = l.bridge.GetJointAt(new Vector2(0f, 0f));
+        var links = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().ToArray();
+
+        Assert.Equal(Ingame.State.Simulate, Simulated(l).currentState);
+        Assert.True(l.bridge.isSimulationRunning);
+        Host.RunSeconds(0.1f);
+        Assert.True(middle.GetCurrentPos().y < -0.01f);
+        Assert.All(links, link => Assert.True(link.GetBreakFactor() > 0f));
+        Assert.Equal(new Vector2(-4f, 0f), l.bridge.GetJointAt(left).GetCurrentPos()); // anchors stay
+
+        // a wooden road over 8 units cannot hold itself
+        BridgeLink broken = null;
+        for (int step = 0; step < 150 && broken == null; step++)
+        {
+            Host.RunSeconds(0.02f);
+            broken = links.FirstOrDefault(link => link.IsBroken());
+        }
+        Assert.NotNull(broken);
+        Assert.Equal(links.Count(link => link.IsBroken()), l.bridge.brokenLinkCount);
+        float y = broken.transform.position.y;
+        Host.RunSeconds(0.3f);
+        Assert.True(broken.transform.position.y < y - 0.1f);
+    }
+
+    [Fact]
+    public void AShortSteelRoadHoldsAndShowsItsStressColour()
+    {
+        Host.Reset();
+        var l = BridgeLevel.Load(set: s => s.bridge.anchorPoints = new[] { left, new Vector2(0f, 0f) });
+        Road(l.bridge, BridgeLinkType.Steel, -4f, -2f, 0f);
+        l.bridge.showStress = true;
+
+        Simulated(l);
+        Host.RunSeconds(2f);
+        var links = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().ToArray();
+        Assert.DoesNotContain(links, link => link.IsBroken());
+        var material = links[0].GetComponent<Renderer>().material;
+        Assert.True(material.GetFloat("_LerpFactor") > 0f);
+    }
+
+    [Fact]
+    public void EditPressPutsEveryLinkBackWhereItWasBuilt()
+    {
+        Host.Reset();
+        var l = BridgeLevel.Load();
+        Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
+        var built = l.Links();
+        int spent = l.bridge.GetSpentMoney();
+
+        Simulated(l);
+        Host.RunSeconds(3f);
+        Assert.Equal(spent, l.bridge.GetSpentMoney());
+        l.Press("EditButton");
+
+        Assert.Equal(Ingame.State.Edit, l.ingame.currentState);
+        Assert.False(l.bridge.isSimulationRunning);
+        Assert.Equal(built.Select(k => k.posFrom + k.posTo), l.Links().Select(k => k.posFrom + k.posTo));
+        Host.RunFrame();
+        var links = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().ToArray();
+        Assert.Equal(4, links.Length);
+        Assert.All(links, link => Assert.False(link.IsBroken()));
+        Assert.Equal(new Vector2(0f, 0f), l.bridge.GetJointAt(new Vector2(0f, 0f)).GetCurrentPos());
+        Assert.Equal(5, l.bridge.GetJointCount());
+    }
+
+    static GameObject Car()
+    {
+        var car = new GameObject("Car");
+        car.SetActive(false);
+        car.transform.rotation = Quaternion.Euler(0f, 180f, 0f); // -right is the driving direction
+        car.AddComponent<Rigidbody>().isKinematic = true; // moved by its wheel
+        var vehicle = car.AddComponent<Vehicle>();
+        vehicle.Acceleration = 4f;
+        vehicle.Speed = 3f;
+        var wheel = new GameObject("Wheel") { tag = "VehicleWheel" };
+        wheel.transform.parent = car.transform;
+        wheel.transform.localPosition = Vector3.zero;
+        var wheelBody = wheel.AddComponent<Rigidbody>();
+        wheelBody.useGravity = false;
+        var wheelComponent = wheel.AddComponent<VehicleWheel>();
+        wheelComponent.Force = 40f;
+        wheelComponent.Radius = 0.3f;
+        var axle = car.AddComponent<WheelAxleForTests>();
+        axle.wheel = wheelBody;
+        return car;
+    }
+
+    [Fact]
+    public void ACarDrivesOverTheTrackAndAccomplishesTheLevelOnce()
+    {
+        Host.Reset();
+        var l = BridgeLevel.Load(set: s =>
+        {
+            s.bridge.anchorPoints = new[] { new Vector2(-4f, 0f), new Vector2(-2f, 0f), new Vector2(0f, 0f), new Vector2(2f, 0f), new Vector2(4f, 0f) };
+            s.level.vehicles = new[] { new LevelController.LevelVehicle { vehicleId = VehicleId.Car, prefab = Car() } };
+            s.level.vehicleStartPosition = new Vector2(-3.5f, 0.25f);
+            s.level.goalPositionX = 3f;
+        });
+        Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
+        int accomplished = 0;
+        VehicleId vehicleId = VehicleId.None;
+        l.level.Accomplished += id => { accomplished++; vehicleId = id; };
+
+        Simulated(l);
+        var car = Object.FindObjectsOfType(typeof(Vehicle)).Cast<Vehicle>().Single();
+        Host.RunSeconds(1f);
+        Assert.True(car.transform.position.y > -0.5f); // carried by the track
+        Host.RunSeconds(6f);
+
+        Assert.True(BridgeController.CoordPlane(car.transform.position).x > 3f);
+        Assert.Equal(1, accomplished);
+        Assert.Equal(VehicleId.Car, vehicleId);
+        Assert.Equal(VehicleId.Car, PlayerProfile.Instance.GetMaximumVehicleId(2, 4));
+        Host.RunSeconds(1f);
+        Assert.Equal(1, accomplished);
+
+        l.Press("EditButton");
+        Host.RunFrame();
+        Assert.Empty(Object.FindObjectsOfType(typeof(Vehicle)));
+    }
+
+    [Fact]
+    public void AnExplodingSleighPropelsItsVehiclesAndCountsASantaClausExplosion()
+    {
+        Host.Reset();
+        var l = BridgeLevel.Load();
+        var effect = new GameObject("ExplosionEffect");
+        var sleigh = new GameObject("Sleigh");
+        sleigh.SetActive(false);
+        sleigh.AddComponent<Rigidbody>().useGravity = false;
+        var vehicle = sleigh.AddComponent<Vehicle>();
+        var explosion = sleigh.AddComponent<Explosion>();
+        var santa = new GameObject("SantaClaus");
+        santa.transform.parent = new GameObject("Body").transform;
+        santa.transform.parent.parent = sleigh.transform;
+        santa.AddComponent<ExplodeSantaClaus>().prefab = effect;
+        santa.AddComponent<CountSantaClausExplosions>();
+        sleigh.transform.position = BridgeController.CoordWorld(new Vector2(0f, -3f)); // in the water
+        sleigh.SetActive(true);
+
+        Host.RunSeconds(0.1f);
+
+        Assert.True(explosion.isExploded);
+        Assert.True(vehicle.isExploded);
+        Assert.Equal(0f, vehicle.Acceleration);
+        Assert.True(sleigh.GetComponent<Rigidbody>().velocity.y > 10f);
+        Assert.Equal(2, Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Count(go => go.name.StartsWith("ExplosionEffect")));
+        var profile = PersistentProfile.Deserialize(File.ReadAllBytes(Path.Combine(BridgeLevel.DataPath, PlayerProfile.profileFileName)));
+        Assert.Equal(1, profile.winterworldSantaClausExplosionCount);
+    }
+}
