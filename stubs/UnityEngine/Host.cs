@@ -407,8 +407,11 @@ namespace UnityEngine.StandIn
             root._name = source._name + "(Clone)";
             root._activeSelf = false;
             if (parent != null) root.transform.SetParent(parent, false);
-            if (position.HasValue) root.transform.position = position.Value;
-            if (rotation.HasValue) root.transform.rotation = rotation.Value;
+            else
+            {
+                root.transform.position = position ?? source.transform.position;
+                root.transform.rotation = rotation ?? source.transform.rotation;
+            }
             foreach (var pair in map)
             {
                 if (!(pair.Key is Component) || pair.Key is Transform) continue;
