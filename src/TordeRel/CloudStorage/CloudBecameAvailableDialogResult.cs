@@ -7,7 +7,6 @@ namespace TordeRel.CloudStorage
     {
         public enum Value
         {
-            None,
             Action0, // keep the local files
             Action1, // take the cloud's files
         }
