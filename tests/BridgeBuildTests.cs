@@ -16,7 +16,8 @@ internal class BridgeLevel
     public Camera camera;
     public ConstructionPlane plane;
 
-    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "BridgeTests");
+    // one folder per test run: other runs may use the temp folder at the same time
+    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "BridgeTests" + Guid.NewGuid().ToString("N"));
 
     public static BridgeLevel Load(int region = 2, int level = 4, Action<BridgeLevel> set = null)
     {
