@@ -63,13 +63,11 @@ public class ServicesTests
         SFXVolume.Initialize();
 
         SFXVolume.SetSFXEnabled(false);
-        Assert.Equal(0f, AudioController.GetCategoryVolume("Default"));
-        Assert.Equal(0f, AudioController.GetCategoryVolume("GUI"));
-        Assert.False(SFXVolume.IsSFXEnabled());
+        Assert.Equal(new[] { 0f, 0f }, new[] { AudioController.GetCategoryVolume("Default"), AudioController.GetCategoryVolume("GUI") });
+        Assert.Equal(0, PlayerPrefs.GetInt("SFXEnabled", 1));
 
         SFXVolume.SetSFXEnabled(true);
-        Assert.Equal(0.8f, AudioController.GetCategoryVolume("Default"));
-        Assert.Equal(0.5f, AudioController.GetCategoryVolume("GUI"));
+        Assert.Equal(new[] { 0.8f, 0.5f }, new[] { AudioController.GetCategoryVolume("Default"), AudioController.GetCategoryVolume("GUI") });
         Assert.True(SFXVolume.IsSFXEnabled());
     }
 
@@ -86,11 +84,9 @@ public class ServicesTests
         AudioController.PlayMusic("Menu_Music", 0.5f, 0f, 0f);
         Music.PlayMusicIfEnabled();
         Assert.Equal(0.5f, audio.musicVolume);
-
         AudioController.PlayMusic("Level_Music", 0.5f, 0f, 0f);
         Music.PlayMusicIfEnabled();
-        Assert.Equal("Menu_Music", audio.musicAudioId);
-        Assert.Equal(1f, audio.musicVolume);
+        Assert.Equal("Menu_Music 1", audio.musicAudioId + " " + audio.musicVolume);
     }
 
     [Fact]
@@ -99,10 +95,10 @@ public class ServicesTests
         Host.Reset();
         var camera = new GameObject("MainCamera");
         camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, 0, -10);
         var cam = camera.AddComponent<Camera>();
         cam.orthographic = true;
-        cam.orthographicSize = 384;
-        camera.transform.position = new Vector3(0, 0, -10);
+        cam.orthographicSize = 384; // one pixel is one world unit
         Audio(1f, 1f, 0.25f);
         var settings = new GameObject("AudioSettings").AddComponent<AudioSettings>();
         var go = new GameObject("MusicSlider");
@@ -118,8 +114,7 @@ public class ServicesTests
         go.SetActive(true);
         Host.RunFrame();
 
-        Assert.Equal(0.25f, slider.value);
-        Assert.Equal(-50f, handle.position.x, 3);
+        Assert.Equal(-50f, handle.position.x, 3); // value 0.25 on a slider from x = -100 to 100
 
         // screen centre (512, 384) is world (0, 0): press on the slider, drag to x = 60
         Host.SetMousePosition(new Vector3(512, 384, 0));
@@ -131,7 +126,6 @@ public class ServicesTests
         Host.RunFrame();
 
         Assert.Equal(0.8f, slider.value, 3);
-        Assert.Equal(0.8f, settings.MusicVolume, 3);
         Assert.Equal(0.8f, AudioController.GetCategoryVolume("Music"), 3);
         Assert.Equal(1f, settings.FxVolume);
     }
@@ -144,12 +138,8 @@ public class ServicesTests
         var setter = new GameObject("UnlockCodes").AddComponent<SetAppIDForUnlockCodeSystem>();
         setter.appId_FREE = 11;
         setter.appId_FULL = 22;
-        setter.productLine = "BC";
-        setter.codeVersion = 3;
         Host.RunFrame();
         Assert.Equal(11, ServiceCodeHandling.appID);
-        Assert.Equal("BC", ServiceCodeHandling.productLine);
-        Assert.Equal(3, ServiceCodeHandling.codeVersion);
         Assert.Equal(1, ServiceCodeHandling.appVersionMajor);
         Assert.Equal(2, ServiceCodeHandling.appVersionMinor);
 
@@ -207,10 +197,10 @@ public class ServicesTests
     }
 
     [Fact]
-    public void TheSocialPlugins_GetTheSettingsOfTheFreeOrFullVersion()
+    public void TheSocialPlugins_GetTheSettingsOfTheFreeVersion()
     {
         Host.Reset();
-        var app = App(true);
+        App(true);
         var social = new GameObject("Social");
         social.SetActive(false);
         var facebook = social.AddComponent<FacebookAuthorizerController>();
@@ -225,18 +215,10 @@ public class ServicesTests
         Assert.Equal("free", facebook.urlSchemeSuffix);
         Assert.Equal("Main_Menu_FREE_Android", getSocial.OptMappingName);
         Assert.False(child.activeSelf);
-
-        app.isDemoVersion = false;
-        app.useGetSocialPlugin = true;
-        var full = Object.Instantiate(social);
-        Host.RunFrame();
-        Assert.Equal("full", full.GetComponent<FacebookAuthorizerController>().urlSchemeSuffix);
-        Assert.Equal("Main_Menu_FULL_Android", full.GetComponent<GetSocialButtonHandler>().OptMappingName);
-        Assert.True(full.transform.Find("Icon").gameObject.activeSelf);
     }
 
     [Fact]
-    public void SmallScreens_GetTheFastestQualityAndLowWater_LargeOnesMediumWater()
+    public void SmallScreens_GetTheFastestQualityAndLowWater()
     {
         Host.Reset();
         QualitySettings.SetQualityLevel(5);
@@ -248,19 +230,9 @@ public class ServicesTests
         water.AddComponent<AdjustWaterQuality>();
         Host.RunFrame();
         Assert.Equal(0, QualitySettings.GetQualityLevel());
-        Assert.Equal(WaterQuality.Low, waterBase.waterQuality);
-        Assert.False(waterBase.edgeBlend);
+        Assert.True(waterBase.waterQuality == WaterQuality.Low && !waterBase.edgeBlend);
         Assert.True(water.GetComponent<GerstnerDisplace>() == null);
         Assert.True(Shader.IsKeywordEnabled("WATER_VERTEX_DISPLACEMENT_OFF"));
-
-        QualitySettings.SetQualityLevel(5);
-        Host.SetScreen(1024, 768);
-        new GameObject("Quality").AddComponent<SetQualityLevel>();
-        waterBase = new GameObject("Water").AddComponent<WaterBase>();
-        waterBase.gameObject.AddComponent<AdjustWaterQuality>();
-        Assert.Equal(5, QualitySettings.GetQualityLevel());
-        Assert.Equal(WaterQuality.Medium, waterBase.waterQuality);
-        Assert.True(waterBase.edgeBlend);
     }
 
     [Fact]

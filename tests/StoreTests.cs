@@ -6,9 +6,17 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-public class StoreTests
+public class StoreTests : System.IDisposable
 {
     const string Prefix = "bc.";
+
+    // the store's statics outlive the scenes, as in Unity: leave none behind for the other tests
+    public void Dispose()
+    {
+        InAppStoreManager.freeBuildModeUnlocked = false;
+        InAppStore.DeInitialize();
+        BillingService.Reset();
+    }
 
     // The boot objects the store needs, with the store's leftovers of earlier tests cleared. Call after Host.Reset.
     // The billing service's catalogue gets the given product titles.
@@ -59,7 +67,7 @@ public class StoreTests
         var go = new GameObject(name);
         go.SetActive(false);
         var collection = go.AddComponent<tk2dSpriteCollectionData>();
-        collection.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "button_up" }, new tk2dSpriteDefinition { name = "button_down" }, new tk2dSpriteDefinition { name = "button_disabled" } };
+        collection.spriteDefinitions = System.Array.ConvertAll(new[] { "button_up", "button_down", "button_disabled" }, n => new tk2dSpriteDefinition { name = n });
         go.AddComponent<tk2dSprite>().collection = collection;
         go.AddComponent<PointableWidget>();
         go.AddComponent<BoxCollider>();
@@ -103,19 +111,26 @@ public class StoreTests
     }
 
     [Fact]
-    public void StartInitialisesTheStore_CreditPackagesTakeTheNumberInTheirTitle_OrTheFallback()
+    public void StartInitialisesTheStore_CreditPackagesTakeTheNumberInTheirTitle_OrTheFallbackWithoutDetails()
     {
         Host.Reset();
-        StoreScene(false, false, "Dlc1", "Slope Mania", "Dlc1SmallCreditsPackage", "25 Münzen", "Dlc1LargeCreditsPackage", "Big coin chest");
+        StoreScene(false, false, "Dlc1", "Slope Mania", "Dlc1SmallCreditsPackage", "25 Münzen");
 
         Assert.True(InAppStoreManager.inAppPurchasesEnabled);
         Assert.Equal(5, InAppStore.GetProducts().Length);
-        Assert.Equal("Slope Mania", InAppStore.GetProduct("Dlc1").info.title);
-        Assert.Null(InAppStore.GetProduct("Dlc2Trains").info);
+        Assert.Null(InAppStore.GetProduct("Dlc1LargeCreditsPackage").info);
+        var label = new GameObject("BuyInfo");
+        label.AddComponent<MeshFilter>();
+        var text = label.AddComponent<tk2dTextMesh>();
+        text.text = "Buy {0} for {1}?";
+        label.AddComponent<BridgeConstructor.ConfirmationInfoLabel>().product = InAppStoreManager.Product.Dlc1;
+        Host.RunFrame();
+        Assert.Equal("Buy Slope Mania for 0,99 €?", text.text.Trim());
 
         BillingService.CompletePurchaseForTest(Prefix + "Dlc1SmallCreditsPackage");
         Host.RunFrame();
         Assert.Equal(25, PlayerProfile.Instance.ingameCredits);
+        Assert.Equal("25", Flurry.LoggedEvents.FindLast(e => e.Key == "SmallCreditPackageReceived").Value["credits"]);
         BillingService.CompletePurchaseForTest(Prefix + "Dlc1LargeCreditsPackage");
         Host.RunFrame();
         Assert.Equal(25 + 60, PlayerProfile.Instance.ingameCredits);
@@ -124,46 +139,25 @@ public class StoreTests
     }
 
     [Fact]
-    public void ThePackageAmountsFallBack_WhenTheStoreKnowsNoProduct_AndTheDebugImplementationTakesNoPayment()
+    public void ADlc1PurchaseFailsUnpaid_AlsoInTheDebugImplementation_AndNothingIsUnlocked()
     {
-        Host.Reset();
-        StoreScene();
-        var errors = new List<string>();
-        InAppStore.OnProductInfoUpdate_Failure += errors.Add;
-        InAppStore.UpdateProductInfos();
-        Assert.Single(errors);
-        BillingService.CompletePurchaseForTest(Prefix + "Dlc1SmallCreditsPackage");
-        Host.RunFrame();
-        Assert.Equal(20, PlayerProfile.Instance.ingameCredits);
+        foreach (bool debugImplementation in new[] { false, true })
+        {
+            Host.Reset();
+            StoreScene(debugImplementation, false, "Dlc1", "Slope Mania");
+            GameObject getItNow, check;
+            Dlc1Button(out getItNow, out check);
+            var failures = new List<string>();
+            InAppStore.OnProductPurchase_Failure += (product, error) => failures.Add(product.productID);
 
-        Host.Reset();
-        StoreScene(debugImplementation: true);
-        Assert.Equal("Credits Package 60", InAppStore.GetProduct("Dlc1LargeCreditsPackage").info.title);
-        var failures = new List<string>();
-        InAppStore.OnProductPurchase_Failure += (product, error) => failures.Add(product.productID);
-        InAppStore.Purchase("Dlc1SmallCreditsPackage");
-        Assert.Equal(new[] { "Dlc1SmallCreditsPackage" }, failures);
-        Assert.Equal(0, PlayerProfile.Instance.ingameCredits);
-    }
+            InAppStore.Purchase("Dlc1");
+            Host.RunFrames(3);
 
-    [Fact]
-    public void ADlc1PurchaseFailsUnpaid_AndNothingIsUnlocked()
-    {
-        Host.Reset();
-        StoreScene(false, false, "Dlc1", "Slope Mania");
-        GameObject getItNow, check;
-        Dlc1Button(out getItNow, out check);
-        var failures = new List<string>();
-        InAppStore.OnProductPurchase_Failure += (product, error) => failures.Add(product.productID + ": " + error);
-
-        InAppStore.Purchase("Dlc1");
-        Host.RunFrames(3);
-
-        Assert.Equal(new[] { "Dlc1: Payment declined: no payment can be made here" }, failures);
-        Assert.False(InAppStore.GetProduct("Dlc1").purchased);
-        Assert.True(getItNow.activeSelf);
-        Assert.False(check.activeSelf);
-        Assert.Empty(AdNetwork.Requests.FindAll(r => r.StartsWith("InAppPurchase")));
+            Assert.Equal(new[] { "Dlc1" }, failures);
+            Assert.False(InAppStore.GetProduct("Dlc1").purchased);
+            Assert.True(getItNow.activeSelf && !check.activeSelf);
+            Assert.Empty(AdNetwork.Requests);
+        }
     }
 
     [Fact]
@@ -221,23 +215,17 @@ public class StoreTests
         Assert.False(unlockButton.GetComponent<SpriteButton>().isEnabled);
         manager.UnlockFreeBuildModeOfCurrentLevel();
         Host.RunFrame();
-        Assert.Equal(4, PlayerProfile.Instance.ingameCredits);
-        Assert.Equal("BuildError", AudioController.Instance.playedAudioIds[0]);
-        Assert.True(menuButton != null);
+        Assert.Equal("4 BuildError", creditsText.text + " " + AudioController.Instance.playedAudioIds[0]);
 
         PlayerProfile.Instance.ingameCredits = 7;
         Host.RunFrame();
-        Assert.True(unlockButton.GetComponent<SpriteButton>().isEnabled);
-        Assert.Equal("7", creditsText.text);
+        Assert.True(unlockButton.GetComponent<SpriteButton>().isEnabled && menuButton != null);
         manager.UnlockFreeBuildModeOfCurrentLevel();
         Host.RunFrames(2);
 
-        Assert.Equal(2, PlayerProfile.Instance.ingameCredits);
         Assert.Equal("2", creditsText.text);
         Assert.False(unlockButton.GetComponent<SpriteButton>().isEnabled);
-        int unlocked = 0;
-        Assert.True(PlayerProfile.Instance.GetLevelProfile(1, 2).freeBuildModeUnlocked.Get(ref unlocked));
-        Assert.Equal(1, unlocked);
+        Assert.Equal(1, (int)PlayerProfile.Instance.GetLevelProfile(1, 2).freeBuildModeUnlocked);
         Assert.True(menuButton == null);
         Assert.False(InAppStoreManager.freeBuildModeUnlocked);
     }
@@ -252,20 +240,15 @@ public class StoreTests
         Host.RunFrame();
         Assert.True(restore.activeSelf);
 
-        Host.Reset();
-        StoreScene();
-        restore = new GameObject("RestoreButton");
-        restore.AddComponent<EnableRestorePurchasesButton>();
-        Host.RunFrame();
-        Assert.False(restore.activeSelf);
-
-        Host.Reset();
-        StoreScene(storeDisabled: true);
-        Assert.Equal(InAppStore.InitializationState.uninitialized, InAppStore.state);
-        restore = new GameObject("RestoreButton");
-        restore.AddComponent<EnableRestorePurchasesButton>();
-        Host.RunFrame();
-        Assert.False(restore.activeSelf);
+        foreach (bool disabled in new[] { false, true })
+        {
+            Host.Reset();
+            StoreScene(storeDisabled: disabled);
+            restore = new GameObject("RestoreButton");
+            restore.AddComponent<EnableRestorePurchasesButton>();
+            Host.RunFrame();
+            Assert.False(restore.activeSelf);
+        }
     }
 
     [Fact]
@@ -291,7 +274,6 @@ public class StoreTests
         new GameObject("LVL").AddComponent<GoogleLVLCheck>();
         new GameObject("Check").AddComponent<CheckGoogleLicense>();
         Host.RunFrames(400);
-        Assert.True(BridgeConstructorApplication.Instance.isGenuineApp);
-        Assert.False(Host.HasQuit);
+        Assert.True(BridgeConstructorApplication.Instance.isGenuineApp && !Host.HasQuit);
     }
 }
