@@ -115,24 +115,17 @@ namespace UnityEngine
                 Collect(child._gameObject, list, includeInactive);
         }
 
-        // By name among active objects; a name with '/' is a path from a root object.
+        // By name among active objects; a name with '/' is a path of names ("/A/B": A is a root object).
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                var path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (var go in Host.Objects)
-                {
-                    if (go._destroyed || go._transform.parent != null || go._name != rootName || !go._activeSelf) continue;
-                    var t = slash < 0 ? go._transform : go._transform.Find(path.Substring(slash + 1));
-                    if (t != null && t._gameObject.activeInHierarchy) return t._gameObject;
-                }
-                return null;
-            }
+            var parts = name.Split('/');
+            int first = name.StartsWith("/") ? 1 : 0;
             foreach (var go in Host.Objects)
-                if (!go._destroyed && go._name == name && go.activeInHierarchy) return go;
+            {
+                if (go._destroyed || go._name != parts[first] || (first == 1 && go._transform.parent != null)) continue;
+                var t = parts.Length == first + 1 ? go._transform : go._transform.Find(string.Join("/", parts, first + 1, parts.Length - first - 1));
+                if (t != null && t._gameObject.activeInHierarchy) return t._gameObject;
+            }
             return null;
         }
 
