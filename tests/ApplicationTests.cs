@@ -22,8 +22,8 @@ public class ApplicationTests : IDisposable
 
     public void Dispose()
     {
+        // the folder stays: SavegameController keeps the first data path it was asked for
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _oldDataPath);
-        if (Directory.Exists(_dataPath)) Directory.Delete(_dataPath, true);
     }
 
     // an object whose component gets its inspector values before it awakes
