@@ -361,4 +361,35 @@ public class BridgeBuildTests
         Assert.False(BuildTutorial.Instance.isInProgress);
         Assert.Equal(1, tutorial.currentStep);
     }
+
+    [Fact]
+    public void FreeBuildPanelLocksBuildingUntilItsUnlockPressFreesTheLevelForCreditsWithAMessage()
+    {
+        Host.Reset();
+        MessageBox box = null;
+        var l = BridgeLevel.Load(set: s =>
+        {
+            BridgeLevel.Make<BridgeConstructorApplication>("Application", null, true);
+            BridgeLevel.Make<InAppStoreManager>("InAppStoreManager", null, true);
+            var label = BridgeLevel.Make<tk2dTextMesh>("Label");
+            box = BridgeLevel.Make<MessageBox>("MessageBox", m => { m.label = label; m.backgroundSprite = label.transform; }, false, s.ingame.transform);
+            s.ingame.messageBox = box;
+            var panel = BridgeLevel.Make<FreeBuildModeButtonHandler>("FreeBuildModePanel", p => p.gameObject.tag = "FreeBuildModePanel");
+            s.Button("UnlockButton", 0f, false, panel.transform);
+        });
+        PlayerProfile.AddIngameCredits(5); // what free-build mode of a level costs
+        l.bridge.SetCurrentBuildType(BridgeLinkType.Wood);
+
+        l.Drag(anchor, new Vector2(-2f, 0f));
+        Assert.Empty(l.Links());
+
+        l.Press("UnlockButton");
+        Assert.True(l.level.isFreeBuildModeEnabledInCurrentLevel);
+        Assert.Equal(0, PlayerProfile.Instance.ingameCredits);
+        Assert.Equal(l.ingame.messageFreeBuildModeUnlocked, box.text.Trim());
+        Assert.Null(GameObject.Find("FreeBuildModePanel"));
+
+        l.Drag(anchor, new Vector2(-2f, 0f));
+        Assert.Single(l.Links());
+    }
 }
