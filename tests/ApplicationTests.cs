@@ -184,6 +184,19 @@ public class ApplicationTests : IDisposable
     }
 
     [Fact]
+    public void StartMenuRegionButtonEntersTheRegionScreen()
+    {
+        Host.Reset();
+        Boot();
+        Host.Scenes["Region3"] = () => _built.Add("Region3");
+        Screen<StartMenuButtonHandler>("Region3");
+        Press("Region3");
+        Host.RunFrames(3);
+        Assert.Equal(new[] { "MenuLoadingScreen", "Region3" }, _built);
+        Assert.Equal(3, RegionLoader.Instance.currentRegion);
+    }
+
+    [Fact]
     public void RegionAndLevelIndicesMapBothWays()
     {
         Assert.Equal(0, RegionLoader.GetGlobalLevelIndex(0, 0));
