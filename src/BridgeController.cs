@@ -116,11 +116,6 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
 
     public int brokenLinkCount { get; private set; }
 
-    public BridgeConstructionStack constructionStack
-    {
-        get { return _constructionStack; }
-    }
-
     public BridgeLink buildingUILink
     {
         get { return _buildingUILink; }

@@ -80,11 +80,6 @@ public class BridgeJoint : BridgeConstructionElement
         _links.Remove(link);
     }
 
-    public IList<BridgeLink> GetLinks()
-    {
-        return _links;
-    }
-
     public void AddForce_world(Vector3 force)
     {
         _externalForce += BridgeController.CoordPlane(force);

@@ -198,4 +198,20 @@ public class SimulationTests
         var profile = PersistentProfile.Deserialize(File.ReadAllBytes(Path.Combine(BridgeLevel.DataPath, PlayerProfile.profileFileName)));
         Assert.Equal(1, profile.winterworldSantaClausExplosionCount);
     }
+
+    [Fact]
+    public void AVehicleFlyingFiveGridUnitsHighCompletesItsAchievement()
+    {
+        Host.Reset();
+        var l = BridgeLevel.Load(set: s => BridgeLevel.Make<Achievements>("Achievements"));
+        var car = Object.Instantiate(Car(), BridgeController.CoordWorld(new Vector2(0f, 4f)), Quaternion.identity);
+        car.SetActive(true);
+        Host.RunSeconds(0.1f);
+        Assert.False(Achievements.Instance.VehicleFlyingAtLeast5GridUnitsHigh.isCompleted);
+
+        car.transform.position = BridgeController.CoordWorld(new Vector2(0f, 6f));
+        Host.RunSeconds(0.1f);
+        Assert.True(Achievements.Instance.VehicleFlyingAtLeast5GridUnitsHigh.isCompleted);
+        Assert.False(Achievements.Instance.EmptyLevelSimulated.isCompleted);
+    }
 }
