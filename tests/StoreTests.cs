@@ -16,6 +16,8 @@ public class StoreTests : System.IDisposable
         InAppStoreManager.freeBuildModeUnlocked = false;
         InAppStore.DeInitialize();
         BillingService.Reset();
+        if (PlayerProfile.DoesInstanceExist())
+            PlayerProfile.Instance.Reset(true);
     }
 
     // The boot objects the store needs, with the store's leftovers of earlier tests cleared. Call after Host.Reset.
