@@ -56,7 +56,7 @@ public class BridgeTooltip : Tooltip<BridgeTooltip.Tip>
 	{
 		if (label != null)
 		{
-			label.gameObject.SetActive(isVisible);
+			label.GetComponent<Renderer>().enabled = isVisible;
 		}
 	}
 }

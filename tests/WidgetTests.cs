@@ -260,29 +260,28 @@ public class WidgetTests
         tooltipObject.SetActive(false);
         var tooltip = tooltipObject.AddComponent<BridgeTooltip>();
         tooltip.triggerTime = 0.5f;
-        var label = new GameObject("TooltipLabel");
-        label.transform.parent = tooltipObject.transform;
-        tooltip.label = label.AddComponent<tk2dTextMesh>();
+        tooltip.label = tooltipObject.AddComponent<tk2dTextMesh>();
+        var label = tooltip.label.GetComponent<Renderer>();
         tooltipObject.SetActive(true);
         var widget = Widget(null, "SteelButton", 0);
         widget.AddComponent<BridgeTooltipWidget>().tip = BridgeTooltip.Tip.Steel;
         widget.SetActive(true);
         Mouse(Outside);
-        Assert.False(label.activeSelf);
+        Assert.False(label.enabled);
 
         Mouse(Centre);
         Host.RunSeconds(0.4f);
-        Assert.False(label.activeSelf);
+        Assert.False(label.enabled);
         Host.RunSeconds(0.2f);
-        Assert.True(label.activeSelf);
+        Assert.True(label.enabled);
         Assert.Equal("Steel: strong and flexible", tooltip.label.text);
 
         Mouse(Outside);
-        Assert.False(label.activeSelf);
+        Assert.False(label.enabled);
         Mouse(Centre);
         Host.RunSeconds(0.3f);
         Mouse(Outside);
         Host.RunSeconds(1f);
-        Assert.False(label.activeSelf);
+        Assert.False(label.enabled);
     }
 }
