@@ -14,7 +14,6 @@ namespace TordeRel.InAppStore
         public enum InitializationState
         {
             uninitialized,
-            initializing,
             available,
             unavailable
         }
@@ -61,7 +60,7 @@ namespace TordeRel.InAppStore
         public static void Initialize()
         {
             // a store destroyed with its scene leaves its state behind: initialize anew for the live one
-            if ((state == InitializationState.initializing || state == InitializationState.available) && _store != null)
+            if (state == InitializationState.available && _store != null)
                 return;
 
             if (!DoesInstanceExist() || Instance.disabled)
@@ -72,7 +71,6 @@ namespace TordeRel.InAppStore
                 return;
             }
 
-            state = InitializationState.initializing;
             _store = Instance;
             string service = _store.GetBillingServiceName();
             if (service != null)
