@@ -2,43 +2,23 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One achievement: the highest progress reported (0..100), kept in the player prefs.
+/// One achievement of the game network: a progress (0..100) is reported once it passes the highest reported so far.
 /// </summary>
 [Serializable]
 public class Achievement
 {
-    public const float completedProgress = 100.0f;
-
     public string id;
 
-    public float progress
-    {
-        get { return PlayerPrefs.GetInt(_prefsKey, 0); }
-    }
+    private float _reportedProgress;
 
-    public bool isCompleted
+    public void Report(float progress)
     {
-        get { return progress >= completedProgress; }
-    }
-
-    public void Report(float newProgress)
-    {
-        int value = Mathf.RoundToInt(Mathf.Clamp(newProgress, 0.0f, completedProgress));
-        if (value <= progress)
+        if (progress <= _reportedProgress)
         {
             return;
         }
 
-        PlayerPrefs.SetInt(_prefsKey, value);
-        if (value >= completedProgress)
-        {
-            Debug.Log("Achievement completed: " + id);
-            AudioController.Play("AchievementUnlocked");
-        }
-    }
-
-    string _prefsKey
-    {
-        get { return "Achievement_" + id; }
+        _reportedProgress = progress;
+        TordeRel.GamersNetwork.GamersNetwork.ReportAchievement(id, progress);
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's achievements. Their progress is kept in the player prefs; a completed achievement is reported once.
+/// The game's achievements, reported to the game network.
 /// </summary>
 [AddComponentMenu("TordeRel/Bridge/Profile/Achievements")]
 public class Achievements : SingletonMonoBehaviour<Achievements>

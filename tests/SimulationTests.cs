@@ -206,12 +206,12 @@ public class SimulationTests
         var l = BridgeLevel.Load(set: s => BridgeLevel.Make<Achievements>("Achievements"));
         var car = Object.Instantiate(Car(), BridgeController.CoordWorld(new Vector2(0f, 4f)), Quaternion.identity);
         car.SetActive(true);
+        GameNetwork.Calls.Clear();
         Host.RunSeconds(0.1f);
-        Assert.False(Achievements.Instance.VehicleFlyingAtLeast5GridUnitsHigh.isCompleted);
+        Assert.Empty(GameNetwork.Calls);
 
         car.transform.position = BridgeController.CoordWorld(new Vector2(0f, 6f));
         Host.RunSeconds(0.1f);
-        Assert.True(Achievements.Instance.VehicleFlyingAtLeast5GridUnitsHigh.isCompleted);
-        Assert.False(Achievements.Instance.EmptyLevelSimulated.isCompleted);
+        Assert.Equal(new[] { "ReportProgress VehicleFlyingAtLeast5GridUnitsHigh 100" }, GameNetwork.Calls);
     }
 }

@@ -12,6 +12,11 @@ public static class GameNetwork
         Record("ShowAchievementsUI");
     }
 
+    public static void ReportProgress(string achievementId, float progress)
+    {
+        Record("ReportProgress " + achievementId + " " + progress);
+    }
+
     public static void ResetAllAchievements()
     {
         Record("ResetAllAchievements");

@@ -10,6 +10,11 @@ namespace TordeRel.GamersNetwork
             GameNetwork.ShowAchievementsUI();
         }
 
+        public static void ReportAchievement(string id, float progress)
+        {
+            GameNetwork.ReportProgress(id, progress);
+        }
+
         public static void ResetAchievements()
         {
             GameNetwork.ResetAllAchievements();
