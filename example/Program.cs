@@ -47,6 +47,13 @@ public static class Program
         Boot<SavegameController>("SavegameController", null);
         Boot<BridgeConstructorCloudStorageConfiguration>("CloudStorageConfiguration", null);
         Boot<CloudStorage>("CloudStorage", null);
+        // The billing service's console lists the game's products (nothing can be paid here).
+        string[] titles = { "Free Build Mode", "Slope Mania", "15 Credits", "50 Credits", "Trains" };
+        foreach (InAppStoreManager.Product product in Enum.GetValues(typeof(InAppStoreManager.Product)))
+        {
+            BillingService.catalogue[product.ToString()] = new BillingService.ProductDetails
+                { productId = product.ToString(), title = titles[(int)product], price = "0,99 €" };
+        }
         Boot<BridgeConstructorInAppStore>("InAppStore", null);
         Boot<InAppStoreManager>("InAppStoreManager", null);
         Boot<Winterworld>("Winterworld", world => world.timeFrame = new TimeFrame { startMonth = 12, startDay = 1, days = 40 });
