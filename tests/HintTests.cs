@@ -118,8 +118,11 @@ public class HintTests
         Assert.True(Shown("UnlockTruckHintButton0"));
 
         PlayerProfile.Instance.ingameCredits = 3;
+        int logged = Flurry.LoggedEvents.Count;
         l.Press("UnlockTruckHintButton0");
         Assert.Equal(2, PlayerProfile.Instance.ingameCredits);
+        var unlocked = Flurry.LoggedEvents.Skip(logged).Single().Value;
+        Assert.Equal("HintUnlocked R2L4 Truck 0", Flurry.LoggedEvents.Last().Key + " " + unlocked["level"] + " " + unlocked["type"] + " " + unlocked["index"]);
         Assert.Equal(1, (int)levelProfile.unlockedTruckHintCount);
         Assert.False(Shown("UnlockTruckHintButton0"));
         Assert.True(Shown("SelectTruckHintButton0") && Shown("UnlockTruckHintButton1"));

@@ -218,6 +218,46 @@ public class ServicesTests
     }
 
     [Fact]
+    public void TheWalkAnimationsFootstepEvent_PlaysTheInspectorsSound_AndNothingElseDoes()
+    {
+        Host.Reset();
+        var audio = Audio(1f, 1f, 1f);
+        var walker = new GameObject("Walker");
+        walker.AddComponent<Animation>();
+        var footsteps = walker.AddComponent<FootstepSound>();
+        const System.Reflection.BindingFlags member = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        typeof(FootstepSound).GetField("soundName", member).SetValue(footsteps, "Footstep");
+        Host.RunFrames(2);
+        Assert.Empty(audio.playedAudioIds);
+
+        // an animation event calls its function by name on the animated object, as the engine does
+        typeof(FootstepSound).GetMethod("OnFootstepped", member).Invoke(footsteps, null);
+        Assert.Equal(new[] { "Footstep" }, audio.playedAudioIds);
+    }
+
+    [Fact]
+    public void FlurryTestErrorsButton_LogsAnError_BelowTheTime()
+    {
+        Host.Reset();
+        new GameObject("FlurryTest").AddComponent<FlurryTestError>();
+        var console = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            Host.RunFrame();
+            Assert.DoesNotContain("Flurry TestError", log.ToString());
+            Assert.True(Host.ClickGuiButton("LogError"));
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        Assert.Contains("Error: Flurry TestError", log.ToString());
+        Assert.Contains("T:" + Time.time, Host.GuiText);
+    }
+
+    [Fact]
     public void SmallScreens_GetTheFastestQualityAndLowWater()
     {
         Host.Reset();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using TordeRel;
 using TordeRel.InAppStore;
@@ -251,6 +252,29 @@ public class StoreTests : System.IDisposable
             Host.RunFrame();
             Assert.False(restore.activeSelf);
         }
+    }
+
+    [Fact]
+    public void TheStoreDebugMenu_ShowsOnlyWithTheCheatGui_ListsTheProductsUnpaid_AndItsBuyButtonsBuyNothing()
+    {
+        Host.Reset();
+        StoreScene(false, false, "Dlc1", "Slope Mania");
+        var failures = new List<string>();
+        InAppStore.OnProductPurchase_Failure += (product, error) => failures.Add(error);
+        new GameObject("DebugMenu").AddComponent<InAppStoreDebugMenu>();
+        Assert.False(Host.ClickGuiButton("Buy LevelPack"));
+
+        Cheat.Instance.isGuiVisible = true;
+        Assert.True(Host.ClickGuiButton("Buy LevelPack"));
+        Assert.True(Host.ClickGuiButton("Buy TestProduct"));
+        Host.RunFrames(2);
+
+        // the menu's products are none of the game's: both purchases fail before reaching the billing service
+        Assert.Equal(new[] { "Unknown product LevelPack", "Unknown product TestProduct" }, failures);
+        Assert.Equal(5, Host.GuiText.Count(t => t.EndsWith(": NOT PURCHASED")));
+        Assert.Contains("Dlc1: NOT PURCHASED", Host.GuiText);
+        Assert.Empty(BillingService.QueryPurchases());
+        Assert.Empty(AdNetwork.Requests);
     }
 
     [Fact]
