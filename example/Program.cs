@@ -56,6 +56,8 @@ public static class Program
         }
         Boot<BridgeConstructorInAppStore>("InAppStore", null);
         Boot<InAppStoreManager>("InAppStoreManager", null);
+        Boot<GoogleLVLCheck>("GoogleLVLCheck", null);
+        Boot<CheckGoogleLicense>("CheckGoogleLicense", null);
         Boot<Winterworld>("Winterworld", world => world.timeFrame = new TimeFrame { startMonth = 12, startDay = 1, days = 40 });
         Boot<Easterworld>("Easterworld", world => world.timeFrame = new TimeFrame { startMonth = 3, startDay = 20, days = 30 });
         Boot<Halloweenworld>("Halloweenworld", world => world.timeFrame = new TimeFrame { startMonth = 10, startDay = 15, days = 21 });
