@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The level map of a region: the level nodes (named "Level" + level) and the play, load and back buttons.
-/// A level can be chosen once the level before it is accomplished.
+/// A level can be chosen once the level before it is accomplished (and, in the trains regions, bought where it must be).
 /// </summary>
 [AddComponentMenu("TordeRel/Bridge/GUI/Region/RegionMapButtonHandler")]
 public class RegionMapButtonHandler : ButtonHandler
@@ -19,15 +19,23 @@ public class RegionMapButtonHandler : ButtonHandler
         int region = RegionLoader.Instance.currentRegion;
         int lastLevel = LevelLoader.GetLastLevelOfRegion(region);
         level = 0;
-        while (level < lastLevel && PlayerProfile.Instance.IsAccomplished(region, level, true))
+        while (level < lastLevel && PlayerProfile.Instance.IsAccomplished(region, level, true) && IsLevelAvailable(region, level + 1))
         {
             level++;
         }
         UpdateNodes();
     }
 
+    /// <summary>
+    /// A level of the trains regions from Dlc2Trains.firstLevelThatRequiresPurchase on needs the purchase.
+    /// </summary>
     public bool IsLevelAvailable(int region, int level)
     {
+        if (RegionLoader.IsDlc2TrainsRegion(region) && level >= TordeRel.Dlc2Trains.Instance.firstLevelThatRequiresPurchase
+            && !TordeRel.Dlc2Trains.Instance.IsAcquired())
+        {
+            return false;
+        }
         return level == 0 || PlayerProfile.Instance.IsAccomplished(region, level - 1, true);
     }
 

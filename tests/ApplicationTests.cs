@@ -350,9 +350,14 @@ public class ApplicationTests : IDisposable
     {
         Host.Reset();
         Boot();
-        RegionLoader.Instance.currentRegion = 1;
+        Make(typeof(Cheat).Assembly.GetType("TordeRel.Dlc2Trains"), "Dlc2Trains", null, null, true);
+        RegionLoader.Instance.currentRegion = 10;
+        PlayerProfile.Instance.SetVehiclePassed(10, 1, VehicleId.Car, true);
         var handler = Screen<RegionMapButtonHandler>("Level2", "PlayButton");
+        Press("Level2"); // the trains' third level is not bought
         Assert.Equal(0, handler.level);
+
+        RegionLoader.Instance.currentRegion = 1;
         Press("Level2");
         Assert.Equal(0, handler.level);
 
