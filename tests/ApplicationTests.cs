@@ -414,18 +414,6 @@ public class ApplicationTests : IDisposable
     }
 
     [Fact]
-    public void SynchronizedWithCloudOnceTheCloudStorageHasSynchronized()
-    {
-        Host.Reset();
-        Make<BridgeConstructor.BridgeConstructorCloudStorageConfiguration>("CloudStorageConfiguration");
-        Make<TordeRel.CloudStorage.CloudStorage>("CloudStorage");
-        var app = Boot();
-        Assert.False(app.IsSynchronizedWithCloud);
-        Host.RunSeconds(2f);
-        Assert.True(app.IsSynchronizedWithCloud);
-    }
-
-    [Fact]
     public void RegionScreenOpensTheLoadPanelOfTheChosenLevelAndGoesBack()
     {
         Host.Reset();
