@@ -29,19 +29,12 @@ public class ApplicationTests : IDisposable
     // an object whose component gets its inspector values before it awakes
     private static T Make<T>(string name, Action<T> set = null, Transform parent = null) where T : Component
     {
-        return (T)Make(typeof(T), name, c => { if (set != null) set((T)c); }, parent);
+        return BridgeLevel.Make(name, set, false, parent);
     }
 
     private static Component Make(Type type, string name, Action<Component> set = null, Transform parent = null, bool keep = false)
     {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.parent = parent;
-        if (keep) go.AddComponent<Persistent>();
-        var c = go.AddComponent(type);
-        if (set != null) set(c);
-        go.SetActive(true);
-        return c;
+        return BridgeLevel.Make(type, name, set, keep, parent);
     }
 
     private static string Data(string file)

@@ -71,7 +71,7 @@ internal class BridgeLevel
         return (T)Make(typeof(T), name, c => { if (set != null) set((T)c); }, keep, parent);
     }
 
-    static Component Make(Type type, string name, Action<Component> set, bool keep, Transform parent = null)
+    public static Component Make(Type type, string name, Action<Component> set, bool keep, Transform parent = null)
     {
         var go = new GameObject(name);
         go.SetActive(false);
