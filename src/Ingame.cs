@@ -109,7 +109,7 @@ public class Ingame : SingletonMonoBehaviour<Ingame>
         }
         if (saveBridgePanel != null)
         {
-            saveBridgePanel.gameObject.SetActive(state == State.Save);
+            Widget.SetEnabledBranchAll(saveBridgePanel.transform, state == State.Save);
         }
     }
 
