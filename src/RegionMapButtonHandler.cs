@@ -56,7 +56,19 @@ public class RegionMapButtonHandler : ButtonHandler
         switch (button.name)
         {
         case "PlayButton":
-            LevelLoader.Instance.LoadLevel(region, level);
+            SavegameController savegameController = SavegameController.Instance;
+            if (savegameController.HasAutosave(region, level))
+            {
+                savegameController.LoadAutosaveWithScene(region, level);
+            }
+            else if (savegameController.HasDefaultSavegame(region, level))
+            {
+                savegameController.LoadDefaultSaveWithScene(region, level);
+            }
+            else
+            {
+                LevelLoader.Instance.LoadLevel(region, level);
+            }
             break;
         case "LoadButton":
             GetComponentInParent<RegionGUI>().SetLoadState();

@@ -47,7 +47,7 @@ public class ApplicationTests : IDisposable
         var app = (BridgeConstructorApplication)Make(typeof(BridgeConstructorApplication), "Application",
             a => ((BridgeConstructorApplication)a).isDemoVersion = isDemo, null, true);
         Make(typeof(LevelLoader), "LevelLoader", l => ((LevelLoader)l).levelInfoTable = new TextAsset(Data("LevelInfo.txt")), null, true);
-        foreach (Type type in new[] { typeof(Cheat), typeof(PlayerProfile), typeof(RegionLoader), typeof(ScreenController),
+        foreach (Type type in new[] { typeof(Cheat), typeof(PlayerProfile), typeof(RegionLoader), typeof(ScreenController), typeof(SavegameController),
             typeof(Winterworld), typeof(Easterworld), typeof(Halloweenworld), typeof(Cheat).Assembly.GetType("TordeRel.Dlc1") })
         {
             Make(type, type.Name, null, null, true);
