@@ -176,10 +176,6 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
 
     public static GraphicsQuality GetGraphicsQuality()
     {
-        if (Screen.width <= 320)
-        {
-            return GraphicsQuality.Fastest;
-        }
         if (Screen.width <= 512)
         {
             return GraphicsQuality.Fast;

@@ -262,7 +262,7 @@ public class ServicesTests
     {
         Host.Reset();
         QualitySettings.SetQualityLevel(5);
-        Host.SetScreen(480, 320);
+        Host.SetScreen(320, 240); // the smallest screens are Fast, as SetQualityLevel asks
         new GameObject("Quality").AddComponent<SetQualityLevel>();
         var water = new GameObject("Water");
         var waterBase = water.AddComponent<WaterBase>();
