@@ -31,6 +31,6 @@ public class HalloweenCartSimulateButton : MonoBehaviour
 	}
 
 	private static bool IsDeactivatedButton(SpriteButton spriteButton) {
-		return spriteButton.down == "HalloweenSimulateButton_deactivated";
+		return spriteButton.down == "buttons_small_juggernaut_deactivated";
 	}
 }

@@ -191,7 +191,7 @@ public class LooksTests
             Host.Reset();
             Worlds(region);
             GuiCamera();
-            var themed = Collection(ups.Concat(downs).Concat(new[] { "buttons_small_santaclaus_deactivated" }).ToArray());
+            var themed = Collection(ups.Concat(downs).Concat(new[] { "buttons_small_santaclaus_deactivated", "HalloweenSimulateButton_deactivated" }).ToArray());
             for (int i = 0; i < SimulateButtons.Length; i++)
             {
                 object[] fields = { "spriteCollectionData", themed, "up", "train_up", "down", "train_down", "over", "train_up", "disabled", "train_up" };
@@ -206,9 +206,13 @@ public class LooksTests
                 Mouse(200f * i, false);
             }
             // the juggernaut level's simulate button stays deactivated in its world's looks
-            GameObject juggernaut = Look(typeof(SantaClausSimulateButton), 0f, g => { Widget(g); g.AddComponent<SpriteButton>().down = "buttons_small_juggernaut_deactivated"; },
-                "spriteCollectionData", themed);
-            Assert.Equal(region == 8 ? "buttons_small_santaclaus_deactivated" : "button_up", juggernaut.GetComponent<SpriteButton>().up);
+            foreach (int i in new[] { 0, 3 })
+            {
+                GameObject juggernaut = Look(SimulateButtons[i], 0f, g => { Widget(g); g.AddComponent<SpriteButton>().down = "buttons_small_juggernaut_deactivated"; },
+                    "spriteCollectionData", themed);
+                string deactivated = i == 0 ? "buttons_small_santaclaus_deactivated" : "HalloweenSimulateButton_deactivated";
+                Assert.Equal(region == WorldRegions[i] ? deactivated : "button_up", juggernaut.GetComponent<SpriteButton>().up);
+            }
         }
     }
 
