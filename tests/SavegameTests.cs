@@ -31,6 +31,8 @@ public class SavegameTests
                 if (set != null) set(l);
             }
             _savePanel = Panel<SaveBridgeButtonHandler>(l, "SaveButton");
+            l.ingame.saveBridgePanel = _savePanel; // Ingame starts first and hides the panel before its Start
+            l.Button("SaveButton", 8f);
         });
     }
 
@@ -70,11 +72,12 @@ public class SavegameTests
         Host.Reset();
         var l = Load();
         Build(l);
-        _savePanel.OnEnter();
+        l.Press("Ingame/SaveButton");
+        Assert.Equal(Ingame.State.Save, l.ingame.currentState);
         Assert.Same(_placeholder, Pane(_savePanel));
 
         l.Press("Savegame2Button");
-        l.Press("SaveButton");
+        l.Press("SaveBridgeButtonHandler/SaveButton");
 
         string path = Path.Combine(levelFolder, "Savegame2.bridge");
         BridgeSaveData saved;
@@ -86,7 +89,7 @@ public class SavegameTests
         Assert.Equal(2, l.ingame.previousSavegame);
         Assert.Equal(Ingame.State.Edit, l.ingame.currentState);
 
-        _savePanel.OnEnter();
+        l.Press("Ingame/SaveButton");
         Assert.NotSame(_placeholder, Pane(_savePanel));
         l.Press("Savegame1Button");
         Assert.Same(_placeholder, Pane(_savePanel));
@@ -134,7 +137,7 @@ public class SavegameTests
     }
 
     [Fact]
-    public void SimulatingWritesTheAutosaveWhichLoadsWithTheScene()
+    public void SimulatingWritesTheAutosaveWhichPlayLoadsWithTheScene()
     {
         Host.Reset();
         var l = Load();
@@ -143,14 +146,13 @@ public class SavegameTests
         l.ingame.SetSimulateState();
         Assert.True(SavegameController.Instance.HasAutosave(2, 4));
 
-        SavegameController.Instance.LoadAutosaveWithScene(2, 4);
-        Host.RunFrames(6);
+        PressPlay(l);
 
         AssertBuilt(l.bridge);
     }
 
     [Fact]
-    public void DefaultSavegameOfALevelLoadsWithTheScene()
+    public void PlayLoadsTheDefaultSavegameOfALevelWithTheScene()
     {
         Host.Reset();
         var l = Load();
@@ -169,10 +171,20 @@ public class SavegameTests
         Assert.True(SavegameController.Instance.HasDefaultSavegame(2, 4));
         Assert.False(SavegameController.Instance.HasDefaultSavegame(2, 5));
 
-        SavegameController.Instance.LoadDefaultSaveWithScene(2, 4);
-        Host.RunFrames(6);
+        PressPlay(l);
 
         AssertBuilt(l.bridge);
+    }
+
+    // the region map's Play button with level 4 chosen
+    static void PressPlay(BridgeLevel l)
+    {
+        var map = BridgeLevel.Make<RegionMapButtonHandler>("Map");
+        l.Button("PlayButton", 0f, false, map.transform);
+        Host.RunFrame();
+        map.level = 4;
+        l.Press("PlayButton");
+        Host.RunFrames(6);
     }
 
     [Fact]
