@@ -1,8 +1,10 @@
 using UnityEngine;
 using TordeRel;
+using TordeRel.InAppStore;
 
 /// <summary>
-/// The buttons of the start menu and its world map: worlds, regions, credits, restart, exit and the cross promotions.
+/// The buttons of the start menu and its world map: worlds, regions, DLC banners, credits, restart, exit and the cross
+/// promotions. The start menu plays the menu music.
 /// </summary>
 [AddComponentMenu("TordeRel/Bridge/GUI/StartMenuButtonHandler")]
 public class StartMenuButtonHandler : ButtonHandler
@@ -14,8 +16,47 @@ public class StartMenuButtonHandler : ButtonHandler
     public string playgroundCrossPromoUrl = string.Empty;
     public string stuntsCrossPromoUrl = string.Empty;
 
+    private void Start()
+    {
+        Music.PlayMusicIfEnabled();
+    }
+
+    private void OnEnable()
+    {
+        InAppStore.OnProductPurchase_Success += _OnProductPurchaseSuccess;
+    }
+
+    private void OnDisable()
+    {
+        InAppStore.OnProductPurchase_Success -= _OnProductPurchaseSuccess;
+    }
+
+    // A bought DLC sets its world as the current one if its banner asked for it: the world map moves there.
+    private void _OnProductPurchaseSuccess(InAppStoreProduct product, InAppStorePurchaseInfo info)
+    {
+        var worldMapMover = (WorldMapMover)FindObjectOfType(typeof(WorldMapMover));
+        if (worldMapMover != null)
+        {
+            worldMapMover.SetWorld(PlayerProfile.Instance.GetCurrentWorld());
+        }
+    }
+
     public override void OnButtonPressed(Button button)
     {
+        if (button.GetComponent<Dlc1Button>() != null)
+        {
+            Dlc1.Instance.setDlc1WorldUponPurchase = true;
+            InAppStore.Purchase(InAppStoreManager.Product.Dlc1.ToString());
+            return;
+        }
+
+        if (button.GetComponent<Dlc2TrainsButton>() != null)
+        {
+            Dlc2Trains.Instance.setDlc2TrainsWorldUponPurchase = true;
+            InAppStore.Purchase(InAppStoreManager.Product.Dlc2Trains.ToString());
+            return;
+        }
+
         if (button.name.StartsWith(regionButtonPrefix))
         {
             RegionLoader.Instance.LoadRegion(Identifier.ExtractNumberFromIdentifier(button.name));

@@ -177,12 +177,14 @@ public class ApplicationTests : IDisposable
     }
 
     [Fact]
-    public void StartMenuRegionButtonEntersTheRegionScreen()
+    public void StartMenuPlaysTheMenuMusic_ItsRegionButtonEntersTheRegionScreen()
     {
         Host.Reset();
         Boot();
+        Make(typeof(AudioController), "AudioController");
         Host.Scenes["Region3"] = () => _built.Add("Region3");
         Screen<StartMenuButtonHandler>("Region3");
+        Assert.True(AudioController.IsPlaying("Menu_Music"));
         Press("Region3");
         Host.RunFrames(3);
         Assert.Equal(new[] { "MenuLoadingScreen", "Region3" }, _built);
@@ -259,7 +261,7 @@ public class ApplicationTests : IDisposable
     }
 
     // a world map with a child per world under both movement hooks
-    private static WorldMapMover WorldMap()
+    internal static WorldMapMover WorldMap()
     {
         return Make<WorldMapMover>("WorldMap", mover =>
         {

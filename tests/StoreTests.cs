@@ -52,9 +52,11 @@ public class StoreTests : System.IDisposable
         return manager;
     }
 
+    // the start menu's Dlc1 banner
     static GameObject Dlc1Button(out GameObject getItNow, out GameObject check)
     {
         var go = SpriteButtonObject("Dlc1Button");
+        go.transform.parent = new GameObject("StartMenu").AddComponent<StartMenuButtonHandler>().transform;
         go.AddComponent<Animation>();
         var button = go.AddComponent<Dlc1Button>();
         button.getItNowText = getItNow = new GameObject("GetItNow");
@@ -149,11 +151,11 @@ public class StoreTests : System.IDisposable
             Host.Reset();
             StoreScene(debugImplementation, false, "Dlc1", "Slope Mania");
             GameObject getItNow, check;
-            Dlc1Button(out getItNow, out check);
             var failures = new List<string>();
             InAppStore.OnProductPurchase_Failure += (product, error) => failures.Add(product.productID);
 
-            InAppStore.Purchase("Dlc1");
+            var banner = Dlc1Button(out getItNow, out check);
+            banner.GetComponentInParent<StartMenuButtonHandler>().OnButtonPressed(banner.GetComponent<Button>());
             Host.RunFrames(3);
 
             Assert.Equal(new[] { "Dlc1" }, failures);
@@ -164,15 +166,18 @@ public class StoreTests : System.IDisposable
     }
 
     [Fact]
-    public void APurchaseTheTestCompletes_UnlocksDlc1_AndFreeBuildModeEverywhere_AndIsReported()
+    public void ABannerPurchaseTheTestCompletes_UnlocksDlc1AndMovesTheWorldMapThere_AndFreeBuildModeEverywhere_AndIsReported()
     {
         Host.Reset();
         StoreScene(false, false, "Dlc1", "Slope Mania");
         GameObject getItNow, check;
         var button = Dlc1Button(out getItNow, out check);
+        WorldMapMover worldMap = ApplicationTests.WorldMap();
+        button.GetComponentInParent<StartMenuButtonHandler>().OnButtonPressed(button.GetComponent<Button>());
 
         BillingService.CompletePurchaseForTest(Prefix + "Dlc1");
         Host.RunFrame();
+        Assert.Equal(PersistentProfile.World.Dlc1, worldMap.world);
 
         Assert.True(InAppStore.GetProduct("Dlc1").purchased);
         Assert.False(getItNow.activeSelf);
