@@ -36,6 +36,7 @@ public class BridgeConstructorApplication : TordeRelApplication
     /// <summary>
     /// True once the cloud storage has synchronised the saved files (at once if there is no cloud storage).
     /// Saving waits for it, so that it does not overwrite files that are still to come from the cloud.
+    /// Then the shaders are loaded (the progress indicator shows both).
     /// </summary>
     public bool IsSynchronizedWithCloud { get; private set; }
 
@@ -49,6 +50,7 @@ public class BridgeConstructorApplication : TordeRelApplication
         else
         {
             IsSynchronizedWithCloud = true;
+            LoadShaders();
         }
     }
 
@@ -61,6 +63,15 @@ public class BridgeConstructorApplication : TordeRelApplication
             {
                 Debug.Log("Synchronized with cloud");
             }
+            LoadShaders();
+        }
+    }
+
+    private void LoadShaders()
+    {
+        if (ShaderReferences.DoesInstanceExist())
+        {
+            StartCoroutine(ShaderReferences.Instance.LoadShaders());
         }
     }
 

@@ -267,16 +267,22 @@ public class SavegameTests
     }
 
     [Fact]
-    public void ProgressIndicator_FollowsShaderLoading()
+    public void ProgressIndicator_FollowsTheShaderLoadingTheApplicationStartsAfterTheCloudSynchronisation()
     {
         Host.Reset();
-        var shaderReferences = BridgeLevel.Make<ShaderReferences>("Shaders", s => s.shaders = new[] { "Diffuse", "Unlit" });
+        BridgeLevel.Make<BridgeConstructorCloudStorageConfiguration>("CloudConfiguration", c => { c.enableCloud = true; Member(c, "retries", 1); });
+        BridgeLevel.Make<CloudStorage>("CloudStorage");
+        BridgeLevel.Make<ShaderReferences>("Shaders", s => s.shaders = new[] { "Diffuse", "Unlit" });
         var indicator = AddIndicator();
+        BridgeLevel.Make<BridgeConstructorApplication>("Application");
 
-        shaderReferences.StartCoroutine(shaderReferences.LoadShaders());
-        Assert.Equal("75%", indicator.message);
-        Host.RunFrame();
-        Assert.Equal("100%", indicator.message);
+        var messages = new List<string>();
+        for (int frame = 0; frame < 3; frame++)
+        {
+            Host.RunFrame();
+            messages.Add(indicator.message);
+        }
+        Assert.Equal("cloud_sync_in_progress 0%|cloud_sync_in_progress 25%|100%", string.Join("|", messages));
     }
 
     [Theory]
