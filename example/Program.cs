@@ -1,9 +1,11 @@
 // The start: does the part of the Unity host. It creates the objects of the boot scene with their inspector values,
 // shows the start menu through the screen controller and runs frames until the application quits. A player presses
-// the start menu's exit button and then the exit confirmation's Yes button, so the program ends on its own.
+// the start menu's DLC banner (the purchase is declined here), its exit button and then the exit confirmation's Yes
+// button, so the program ends on its own.
 // Usage: dotnet run --project example [maxFrames]
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using BridgeConstructor;
 using TordeRel;
@@ -72,10 +74,24 @@ public static class Program
             label.AddComponent<MeshRenderer>();
             tooltip.label = label.AddComponent<tk2dTextMesh>();
         });
+        Boot<AudioController>("AudioController", audio => audio.AudioCategories = new[]
+        {
+            new AudioController.AudioCategory { Name = "Default" },
+            new AudioController.AudioCategory { Name = "GUI" },
+            new AudioController.AudioCategory { Name = "Music" }
+        });
         Boot<global::AudioSettings>("AudioSettings", null);
+        Boot<Achievements>("Achievements", null);
+        Boot<ShaderReferences>("ShaderReferences", shaders => shaders.shaders = new[] { "Diffuse", "Unlit/Transparent", "Particles/Additive" });
         Boot<Player>("Player", null);
 
         Localizer.Instance.SetLanguage("English");
+        Boot<MessageProgressIndicator>("MessageProgressIndicator", indicator =>
+        {
+            indicator.messageLabel = Child<tk2dTextMesh>(indicator, "Label");
+            indicator.largeCogWheel = Child<RotatingObject>(indicator, "LargeCogWheel");
+            indicator.smallCogWheel = Child<RotatingObject>(indicator, "SmallCogWheel");
+        });
         Debug.Log("Profile loaded: " + profile.ingameCredits + " credits, level " + levelLoader.GetLocalizedLevelName(0)
                   + " of region 0 accomplished: " + profile.IsAccomplished(0, 0, true));
 
@@ -85,6 +101,12 @@ public static class Program
             Transform menu = BuildScreen<StartMenuButtonHandler>("StartMenu");
             AddButton(menu, "ExitButton", Vector3.zero);
             AddButton(menu, "CreditsButton", new Vector3(2f, 0f, 0f));
+            GameObject banner = AddButton(menu, "Dlc1Banner", new Vector3(-2f, 0f, 0f));
+            banner.AddComponent<Animation>();
+            Dlc1Button dlc1Button = banner.AddComponent<Dlc1Button>();
+            dlc1Button.getItNowText = Child<tk2dTextMesh>(banner.transform, "GetItNow").gameObject;
+            dlc1Button.checkImage = Child<tk2dSprite>(banner.transform, "Check").gameObject;
+            dlc1Button.checkImage.SetActive(false);
         };
         Host.Scenes["ExitConfirmation"] = () =>
         {
@@ -138,7 +160,14 @@ public static class Program
         return root.transform;
     }
 
-    private static void AddButton(Transform parent, string name, Vector3 position)
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        var child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
+    private static GameObject AddButton(Transform parent, string name, Vector3 position)
     {
         var gameObject = new GameObject(name);
         gameObject.SetActive(false);
@@ -151,15 +180,17 @@ public static class Program
         gameObject.AddComponent<PointableWidget>();
         gameObject.AddComponent<SpriteButton>().inputAxisName = string.Empty;
         gameObject.SetActive(true);
+        return gameObject;
     }
 }
 
 /// <summary>
-/// Plays as a person would: waits for the start menu, presses Exit, then presses Yes. Logs the scene changes.
+/// Plays as a person would: waits for the start menu, presses the DLC banner and Exit, then presses Yes. Logs the
+/// scene changes, what the progress indicator shows and the music.
 /// </summary>
 public class Player : MonoBehaviour
 {
-    private string _scene = string.Empty;
+    private readonly Dictionary<string, string> _shown = new Dictionary<string, string>();
 
     private void Start()
     {
@@ -168,16 +199,25 @@ public class Player : MonoBehaviour
 
     private void Update()
     {
-        if (SceneManager.GetActiveScene().name != _scene)
+        Show("scene", SceneManager.GetActiveScene().name);
+        Show("progress indicator", MessageProgressIndicator.Instance.message);
+        Show("music", AudioController.Instance.musicAudioId);
+    }
+
+    private void Show(string what, string value)
+    {
+        string shown;
+        if (!_shown.TryGetValue(what, out shown) || shown != value)
         {
-            _scene = SceneManager.GetActiveScene().name;
-            Debug.Log("Frame " + Time.frameCount + ": scene " + _scene + " is active");
+            _shown[what] = value;
+            Debug.Log("Frame " + Time.frameCount + ": " + what + " " + (value ?? "none"));
         }
     }
 
     private IEnumerator Play()
     {
         yield return WaitForScene("StartMenu");
+        yield return Press("Dlc1Banner");
         yield return Press("ExitButton");
         yield return WaitForScene("ExitConfirmation");
         yield return Press("YesButton");
