@@ -21,6 +21,7 @@ public class GameInputController : MonoBehaviour
     private bool _isDragging;
     private Vector2 _dragStart;
     private Vector2 _dragEnd;
+    private Vector2 _pressPosition;
     private int _inputLockCount;
 
     public bool isInputLocked
@@ -123,6 +124,7 @@ public class GameInputController : MonoBehaviour
         }
 
         _isDragging = true;
+        _pressPosition = positionInPlane;
         _dragStart = _SnapToGrid(positionInPlane);
         if (_jointSelector != null && _jointSelector.TryToSelectJoint(screenPosition, out _selectedJoint))
         {
@@ -162,7 +164,7 @@ public class GameInputController : MonoBehaviour
 
         if (BridgeController.AreJointPositionsTheSame(_dragStart, _dragEnd))
         {
-            if (bridgeController.RemoveLinkAt(_dragStart, removeLinkRadius))
+            if (bridgeController.RemoveLinkAt(_pressPosition, removeLinkRadius))
             {
                 AudioController.Play("RemoveLink");
             }

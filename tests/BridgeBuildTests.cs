@@ -175,15 +175,16 @@ public class BridgeBuildTests
     {
         Host.Reset();
         var l = BridgeLevel.Load();
-        l.bridge.AddLink(BridgeLinkType.Steel, anchor, new Vector2(-2f, 0f), BuildTrackMode.NonTrack, false, true, true);
+        l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(-2f, 0f), new Vector2(-3f, 1f), BuildTrackMode.NonTrack, false, true, true);
+        l.bridge.AddLink(BridgeLinkType.Steel, anchor, new Vector2(-3f, 1f), BuildTrackMode.NonTrack, false, true, true);
 
-        l.Drag(new Vector2(-3f, 0f), new Vector2(-3f, 0f));
-        Assert.Empty(l.Links());
+        l.Drag(new Vector2(-3.45f, 0.55f), new Vector2(-3.45f, 0.55f)); // on the diagonal, off the grid points
+        Assert.True(BridgeLevel.Same(Assert.Single(l.Links()), -2f, 0f, -3f, 1f));
 
         l.Button("UndoButton", 0f);
         l.Press("UndoButton");
-        Assert.True(BridgeLevel.Same(Assert.Single(l.Links()), -4f, 0f, -2f, 0f));
-        Assert.Equal(BridgeLinkType.Steel, l.Links()[0].linkType);
+        Assert.True(BridgeLevel.Same(l.Links()[1], -4f, 0f, -3f, 1f));
+        Assert.Equal(BridgeLinkType.Steel, l.Links()[1].linkType);
     }
 
     [Fact]
