@@ -5,23 +5,6 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Holds a wheel's body on the wheel, as the wheel's hinge joint does in a vehicle prefab (the engine stand-in has no
-// joint constraints).
-public class WheelAxleForTests : MonoBehaviour
-{
-    public Rigidbody wheel;
-    public Vector3 offset;
-
-    void FixedUpdate()
-    {
-        var body = GetComponent<Rigidbody>();
-        var position = wheel.position;
-        body.position = position - offset;
-        body.velocity = wheel.velocity;
-        wheel.position = position;
-    }
-}
-
 public class SimulationTests
 {
     static readonly Vector2 left = new Vector2(-4f, 0f);
@@ -118,7 +101,7 @@ public class SimulationTests
         var car = new GameObject("Car");
         car.SetActive(false);
         car.transform.rotation = Quaternion.Euler(0f, 180f, 0f); // -right is the driving direction
-        car.AddComponent<Rigidbody>().isKinematic = true; // moved by its wheel
+        car.AddComponent<Rigidbody>().useGravity = false; // the vehicle's own gravity
         var vehicle = car.AddComponent<Vehicle>();
         vehicle.Acceleration = 4f;
         vehicle.Speed = 3f;
@@ -130,8 +113,8 @@ public class SimulationTests
         var wheelComponent = wheel.AddComponent<VehicleWheel>();
         wheelComponent.Force = 40f;
         wheelComponent.Radius = 0.3f;
-        var axle = car.AddComponent<WheelAxleForTests>();
-        axle.wheel = wheelBody;
+        wheel.AddComponent<Joint>();
+        wheel.AddComponent<ConnectJointToParentRb>();
         return car;
     }
 

@@ -44,6 +44,7 @@ namespace UnityEngine.StandIn
             _toDestroy.Clear();
             _scenes.Clear();
             Rigidbody.All.Clear();
+            Joint.All.Clear();
             _guiText = new List<string>();
             _guiDrawing = new List<string>();
             _guiClick = null;
@@ -99,6 +100,7 @@ namespace UnityEngine.StandIn
                 CallStarts();
                 Broadcast("FixedUpdate");
                 foreach (var body in Rigidbody.All.ToArray()) body.Step(UnityEngine.Time.fixedDeltaTime);
+                foreach (var joint in Joint.All.ToArray()) joint.Step();
                 ResumeCoroutines(co => co._wait == Coroutine.Wait.FixedUpdate && co._fixedStep < FixedSteps);
                 InFixedStep = false;
             }

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's physics components: colliders with ray tests, rigid bodies moved by forces in each fixed step (no collision detection), joints.
+// Stands in for the Unity engine's physics components: colliders with ray tests, rigid bodies moved by forces in each fixed step (no collision detection), joints that hold a body at its anchor (a hinge).
 using System;
 using System.Collections.Generic;
 
@@ -142,15 +142,56 @@ namespace UnityEngine
             angularVelocity = w * Mathf.Clamp01(1f - AngularDrag * dt);
             _acceleration = _velocityChange = _angularAcceleration = _angularVelocityChange = Vector3.zero;
 
+            // the rigidbodies below this one move by their own steps, not with it
+            var bodies = GetComponentsInChildren<Rigidbody>();
+            var poses = Array.ConvertAll(bodies, b => new KeyValuePair<Vector3, Quaternion>(b.position, b.transform.rotation));
             transform.position += velocity * dt;
             float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
             if (angle > 0f) transform.rotation = Quaternion.AngleAxis(angle, angularVelocity) * transform.rotation;
+            for (int i = 0; i < bodies.Length; i++)
+            {
+                if (bodies[i] == this) continue;
+                bodies[i].position = poses[i].Key;
+                bodies[i].transform.rotation = poses[i].Value;
+            }
         }
     }
 
+    // A hinge: its body's centre (the anchor) stays at the point of connectedBody where it was when connected (the
+    // connected anchor, configured automatically). In each fixed step, after the bodies have moved, both are moved
+    // together by their shares of the gap (by mass; a kinematic body stays) and take their common velocity. Rotation is free.
     public class Joint : Component
     {
-        public Rigidbody connectedBody;
+        internal static readonly List<Joint> All = new List<Joint>();
+
+        private Rigidbody _connectedBody;
+        private Vector3 _connectedAnchor;
+
+        public Rigidbody connectedBody
+        {
+            get { return _connectedBody; }
+            set
+            {
+                _connectedBody = value;
+                if (value != null) _connectedAnchor = value.transform.InverseTransformPoint(transform.position);
+            }
+        }
+
+        internal override void Attached() { All.Add(this); }
+
+        internal override void Detached() { All.Remove(this); }
+
+        internal void Step()
+        {
+            var body = GetComponent<Rigidbody>();
+            if (!body || !_connectedBody || !gameObject.activeInHierarchy) return;
+            float own = body.isKinematic ? 0f : 1f / body.mass, other = _connectedBody.isKinematic ? 0f : 1f / _connectedBody.mass;
+            if (own + other == 0f) return;
+            // the connected body first: the body may be its child
+            _connectedBody.position -= (_connectedBody.transform.TransformPoint(_connectedAnchor) - body.position) * (other / (own + other));
+            body.position = _connectedBody.transform.TransformPoint(_connectedAnchor);
+            body.velocity = _connectedBody.velocity = (body.velocity * other + _connectedBody.velocity * own) / (own + other);
+        }
     }
 
     // Sent with collision messages; there is no collision detection here, so none is made.
