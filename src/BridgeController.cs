@@ -62,12 +62,12 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
 
     [Tooltip("Force of a link stretched or compressed by its whole length")]
     public float Wood_Stiffness = 1000.0f;
-    public float Steel_Stiffness = 2000.0f;
+    public float Steel_Stiffness = 6000.0f;
     public float Cable_Stiffness = 2000.0f;
     public float Concrete_Stiffness = 6000.0f;
 
     public float Wood_BreakForce = 100.0f;
-    public float Steel_BreakForce = 250.0f;
+    public float Steel_BreakForce = 1000.0f;
     public float Cable_BreakForce = 250.0f;
     public float Concrete_BreakForce = 1000.0f;
 
@@ -77,7 +77,7 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     public float MinOverlappingLinkJointDistance = 0.2f;
 
     public float gravity = 9.81f;
-    public float linkDamping = 10.0f;
+    public float linkDamping = 30.0f;
     [Tooltip("Maximum speed of vehicles and broken links in world units per second")]
     public float maximumVelocity = 40.0f;
     public float LinkForceSmoothFactor = 3.0f;

@@ -56,18 +56,21 @@ public class SimulationTests
     }
 
     [Fact]
-    public void AShortSteelRoadHoldsAndShowsItsStressColour()
+    public void ABracedSteelTrussHoldsItsWeightAndShowsItsStressColour()
     {
-        Host.Reset();
-        var l = BridgeLevel.Load(set: s => s.bridge.anchorPoints = new[] { left, new Vector2(0f, 0f) });
-        Road(l.bridge, BridgeLinkType.Steel, -4f, -2f, 0f);
+        var l = BridgeLevel.Load(set: s => s.bridge.anchorPoints = new[] { new Vector2(-3f, 0f), new Vector2(3f, 0f) });
+        Road(l.bridge, BridgeLinkType.Steel, -3f, -1f, 1f, 3f);
+        for (int k = 0; k < 6; k++) // a Warren truss: diagonals and the top chord
+        {
+            l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k - 3f, k % 2), new Vector2(k - 2f, 1 - k % 2), BuildTrackMode.NonTrack, false, true, false);
+            if (k < 2) l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k * 2f - 2f, 1f), new Vector2(k * 2f, 1f), BuildTrackMode.NonTrack, false, true, false);
+        }
         l.bridge.showStress = true;
 
         Simulated(l);
-        Host.RunSeconds(2f);
-        var links = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().ToArray();
-        Assert.DoesNotContain(links, link => link.IsBroken());
-        var material = links[0].GetComponent<Renderer>().material;
+        Host.RunSeconds(3f);
+        Assert.Equal(0, l.bridge.brokenLinkCount);
+        var material = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().First().GetComponent<Renderer>().material;
         Assert.True(material.GetFloat("_LerpFactor") > 0f);
     }
 
