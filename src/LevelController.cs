@@ -14,6 +14,8 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
     {
         public VehicleId vehicleId;
         public GameObject prefab;
+        [Tooltip("Weight the vehicle puts on the bridge (Vehicle.VehicleGameMass)")]
+        public float gameMass = 1.0f;
     }
 
     public int budget = 10000;
@@ -134,6 +136,10 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
             {
                 _vehicleInstance = (GameObject)Instantiate(vehicle.prefab, BridgeController.CoordWorld(vehicleStartPosition), vehicle.prefab.transform.rotation);
                 _vehicleInstance.SetActive(true);
+                foreach (Vehicle spawned in _vehicleInstance.GetComponentsInChildren<Vehicle>())
+                {
+                    spawned.VehicleGameMass = vehicle.gameMass;
+                }
                 _vehicleInstanceId = vehicle.vehicleId;
                 _isVehicleAccomplished = false;
                 return;

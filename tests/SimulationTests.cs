@@ -56,22 +56,35 @@ public class SimulationTests
     }
 
     [Fact]
-    public void ABracedSteelTrussHoldsItsWeightAndShowsItsStressColour()
+    public void ABracedSteelTrussHoldsATruckThatLowersItsJointsAndShowsItsStressColour()
     {
-        var l = BridgeLevel.Load(set: s => s.bridge.anchorPoints = new[] { new Vector2(-3f, 0f), new Vector2(3f, 0f) });
-        Road(l.bridge, BridgeLinkType.Steel, -3f, -1f, 1f, 3f);
-        for (int k = 0; k < 6; k++) // a Warren truss: diagonals and the top chord
+        var lowest = new float[2];
+        for (int i = 0; i < 2; i++)
         {
-            l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k - 3f, k % 2), new Vector2(k - 2f, 1 - k % 2), BuildTrackMode.NonTrack, false, true, false);
-            if (k < 2) l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k * 2f - 2f, 1f), new Vector2(k * 2f, 1f), BuildTrackMode.NonTrack, false, true, false);
-        }
-        l.bridge.showStress = true;
+            var l = CarLevel(3f * i, -3f, 3f); // first weighing nothing, as on the empty bridge
+            Road(l.bridge, BridgeLinkType.Steel, -3f, -1f, 1f, 3f);
+            for (int k = 0; k < 6; k++) // a Warren truss: diagonals and the top chord
+            {
+                l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k - 3f, k % 2), new Vector2(k - 2f, 1 - k % 2), BuildTrackMode.NonTrack, false, true, false);
+                if (k < 2) l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k * 2f - 2f, 1f), new Vector2(k * 2f, 1f), BuildTrackMode.NonTrack, false, true, false);
+            }
+            l.bridge.showStress = true;
+            int accomplished = 0;
+            l.level.Accomplished += id => accomplished++;
 
-        Simulated(l);
-        Host.RunSeconds(3f);
-        Assert.Equal(0, l.bridge.brokenLinkCount);
-        var material = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().First().GetComponent<Renderer>().material;
-        Assert.True(material.GetFloat("_LerpFactor") > 0f);
+            Simulated(l);
+            var joint = l.bridge.GetJointAt(new Vector2(-1f, 0f));
+            for (int step = 0; step < 150; step++)
+            {
+                Host.RunSeconds(0.02f);
+                lowest[i] = Mathf.Min(lowest[i], joint.GetCurrentPos().y);
+            }
+            Assert.Equal(0, l.bridge.brokenLinkCount);
+            Assert.Equal(1, accomplished);
+            var material = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().First().GetComponent<Renderer>().material;
+            Assert.True(material.GetFloat("_LerpFactor") > 0f);
+        }
+        Assert.True(lowest[1] < lowest[0] - 0.02f);
     }
 
     [Fact]
@@ -121,17 +134,22 @@ public class SimulationTests
         return car;
     }
 
+    // a level whose vehicle, a car of the given weight, starts at x -2.5 and has its goal at x 3
+    static BridgeLevel CarLevel(float gameMass, params float[] anchors)
+    {
+        return BridgeLevel.Load(set: s =>
+        {
+            s.bridge.anchorPoints = anchors.Select(x => new Vector2(x, 0f)).ToArray();
+            s.level.vehicles = new[] { new LevelController.LevelVehicle { vehicleId = VehicleId.Car, prefab = Car(), gameMass = gameMass } };
+            s.level.vehicleStartPosition = new Vector2(-2.5f, 0.25f);
+            s.level.goalPositionX = 3f;
+        });
+    }
+
     [Fact]
     public void ACarDrivesOverTheTrackAndAccomplishesTheLevelOnce()
     {
-        Host.Reset();
-        var l = BridgeLevel.Load(set: s =>
-        {
-            s.bridge.anchorPoints = new[] { new Vector2(-4f, 0f), new Vector2(-2f, 0f), new Vector2(0f, 0f), new Vector2(2f, 0f), new Vector2(4f, 0f) };
-            s.level.vehicles = new[] { new LevelController.LevelVehicle { vehicleId = VehicleId.Car, prefab = Car() } };
-            s.level.vehicleStartPosition = new Vector2(-3.5f, 0.25f);
-            s.level.goalPositionX = 3f;
-        });
+        var l = CarLevel(1f, -4f, -2f, 0f, 2f, 4f);
         Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
         int accomplished = 0;
         VehicleId vehicleId = VehicleId.None;
