@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The rules of the current level: the materials of the level info table, free-build mode, the budget, and the vehicles
-/// that drive over the bridge in the simulation. A vehicle that passes the goal accomplishes the level.
+/// that drive over the bridge in the simulation. A vehicle that passes the goal without having fallen off the bridge
+/// accomplishes the level.
 /// </summary>
 [AddComponentMenu("TordeRel/Bridge/Level/LevelController")]
 public class LevelController : SingletonMonoBehaviour<LevelController>
@@ -28,6 +29,9 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
 
     [Tooltip("Plane x coordinate a vehicle has to pass to accomplish the level")]
     public float goalPositionX;
+
+    [Tooltip("Plane units a vehicle may be below its start position when it passes the goal; lower, it has fallen off the bridge")]
+    public float maximumDropAtGoal = 2.0f;
 
     public event Action<VehicleId> Accomplished;
 
@@ -178,7 +182,8 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         }
         foreach (Vehicle vehicle in counted)
         {
-            if (BridgeController.CoordPlane(vehicle.transform.position).x < goalPositionX)
+            Vector2 position = BridgeController.CoordPlane(vehicle.transform.position);
+            if (position.x < goalPositionX || position.y < vehicleStartPosition.y - maximumDropAtGoal)
             {
                 return;
             }

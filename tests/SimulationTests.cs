@@ -88,6 +88,24 @@ public class SimulationTests
     }
 
     [Fact]
+    public void AHeavyVehicleBreaksAWeakDeckAndFallenDoesNotAccomplishTheLevel()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            var l = CarLevel(3f * i, -4f, 0f, 4f); // spans of two wooden links: they hold themselves
+            Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
+            int accomplished = 0;
+            l.level.Accomplished += id => accomplished++;
+
+            Simulated(l);
+            Host.RunSeconds(7f);
+            Assert.True(BridgeController.CoordPlane(((Vehicle)Object.FindObjectOfType(typeof(Vehicle))).transform.position).x > 3f); // passed the goal
+            Assert.Equal(i == 1, l.bridge.brokenLinkCount > 0);
+            Assert.Equal(1 - i, accomplished);
+        }
+    }
+
+    [Fact]
     public void EditPressPutsEveryLinkBackWhereItWasBuilt()
     {
         Host.Reset();
