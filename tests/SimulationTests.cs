@@ -5,23 +5,6 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Holds a wheel's body on the wheel, as the wheel's hinge joint does in a vehicle prefab (the engine stand-in has no
-// joint constraints).
-public class WheelAxleForTests : MonoBehaviour
-{
-    public Rigidbody wheel;
-    public Vector3 offset;
-
-    void FixedUpdate()
-    {
-        var body = GetComponent<Rigidbody>();
-        var position = wheel.position;
-        body.position = position - offset;
-        body.velocity = wheel.velocity;
-        wheel.position = position;
-    }
-}
-
 public class SimulationTests
 {
     static readonly Vector2 left = new Vector2(-4f, 0f);
@@ -73,19 +56,53 @@ public class SimulationTests
     }
 
     [Fact]
-    public void AShortSteelRoadHoldsAndShowsItsStressColour()
+    public void ABracedSteelTrussHoldsATruckThatLowersItsJointsAndShowsItsStressColour()
     {
-        Host.Reset();
-        var l = BridgeLevel.Load(set: s => s.bridge.anchorPoints = new[] { left, new Vector2(0f, 0f) });
-        Road(l.bridge, BridgeLinkType.Steel, -4f, -2f, 0f);
-        l.bridge.showStress = true;
+        var lowest = new float[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var l = CarLevel(3f * i, -3f, 3f); // first weighing nothing, as on the empty bridge
+            Road(l.bridge, BridgeLinkType.Steel, -3f, -1f, 1f, 3f);
+            for (int k = 0; k < 6; k++) // a Warren truss: diagonals and the top chord
+            {
+                l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k - 3f, k % 2), new Vector2(k - 2f, 1 - k % 2), BuildTrackMode.NonTrack, false, true, false);
+                if (k < 2) l.bridge.AddLink(BridgeLinkType.Steel, new Vector2(k * 2f - 2f, 1f), new Vector2(k * 2f, 1f), BuildTrackMode.NonTrack, false, true, false);
+            }
+            l.bridge.showStress = true;
+            int accomplished = 0;
+            l.level.Accomplished += id => accomplished++;
 
-        Simulated(l);
-        Host.RunSeconds(2f);
-        var links = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().ToArray();
-        Assert.DoesNotContain(links, link => link.IsBroken());
-        var material = links[0].GetComponent<Renderer>().material;
-        Assert.True(material.GetFloat("_LerpFactor") > 0f);
+            Simulated(l);
+            var joint = l.bridge.GetJointAt(new Vector2(-1f, 0f));
+            for (int step = 0; step < 150; step++)
+            {
+                Host.RunSeconds(0.02f);
+                lowest[i] = Mathf.Min(lowest[i], joint.GetCurrentPos().y);
+            }
+            Assert.Equal(0, l.bridge.brokenLinkCount);
+            Assert.Equal(1, accomplished);
+            var material = Object.FindObjectsOfType(typeof(BridgeLink)).Cast<BridgeLink>().First().GetComponent<Renderer>().material;
+            Assert.True(material.GetFloat("_LerpFactor") > 0f);
+        }
+        Assert.True(lowest[1] < lowest[0] - 0.02f);
+    }
+
+    [Fact]
+    public void AHeavyVehicleBreaksAWeakDeckAndFallenDoesNotAccomplishTheLevel()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            var l = CarLevel(3f * i, -4f, 0f, 4f); // spans of two wooden links: they hold themselves
+            Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
+            int accomplished = 0;
+            l.level.Accomplished += id => accomplished++;
+
+            Simulated(l);
+            Host.RunSeconds(7f);
+            Assert.True(BridgeController.CoordPlane(((Vehicle)Object.FindObjectOfType(typeof(Vehicle))).transform.position).x > 3f); // passed the goal
+            Assert.Equal(i == 1, l.bridge.brokenLinkCount > 0);
+            Assert.Equal(1 - i, accomplished);
+        }
     }
 
     [Fact]
@@ -118,7 +135,7 @@ public class SimulationTests
         var car = new GameObject("Car");
         car.SetActive(false);
         car.transform.rotation = Quaternion.Euler(0f, 180f, 0f); // -right is the driving direction
-        car.AddComponent<Rigidbody>().isKinematic = true; // moved by its wheel
+        car.AddComponent<Rigidbody>().useGravity = false; // the vehicle's own gravity
         var vehicle = car.AddComponent<Vehicle>();
         vehicle.Acceleration = 4f;
         vehicle.Speed = 3f;
@@ -130,22 +147,27 @@ public class SimulationTests
         var wheelComponent = wheel.AddComponent<VehicleWheel>();
         wheelComponent.Force = 40f;
         wheelComponent.Radius = 0.3f;
-        var axle = car.AddComponent<WheelAxleForTests>();
-        axle.wheel = wheelBody;
+        wheel.AddComponent<Joint>();
+        wheel.AddComponent<ConnectJointToParentRb>();
         return car;
+    }
+
+    // a level whose vehicle, a car of the given weight, starts at x -2.5 and has its goal at x 3
+    static BridgeLevel CarLevel(float gameMass, params float[] anchors)
+    {
+        return BridgeLevel.Load(set: s =>
+        {
+            s.bridge.anchorPoints = anchors.Select(x => new Vector2(x, 0f)).ToArray();
+            s.level.vehicles = new[] { new LevelController.LevelVehicle { vehicleId = VehicleId.Car, prefab = Car(), gameMass = gameMass } };
+            s.level.vehicleStartPosition = new Vector2(-2.5f, 0.25f);
+            s.level.goalPositionX = 3f;
+        });
     }
 
     [Fact]
     public void ACarDrivesOverTheTrackAndAccomplishesTheLevelOnce()
     {
-        Host.Reset();
-        var l = BridgeLevel.Load(set: s =>
-        {
-            s.bridge.anchorPoints = new[] { new Vector2(-4f, 0f), new Vector2(-2f, 0f), new Vector2(0f, 0f), new Vector2(2f, 0f), new Vector2(4f, 0f) };
-            s.level.vehicles = new[] { new LevelController.LevelVehicle { vehicleId = VehicleId.Car, prefab = Car() } };
-            s.level.vehicleStartPosition = new Vector2(-3.5f, 0.25f);
-            s.level.goalPositionX = 3f;
-        });
+        var l = CarLevel(1f, -4f, -2f, 0f, 2f, 4f);
         Road(l.bridge, BridgeLinkType.Wood, -4f, -2f, 0f, 2f, 4f);
         int accomplished = 0;
         VehicleId vehicleId = VehicleId.None;
