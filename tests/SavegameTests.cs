@@ -101,6 +101,7 @@ public class SavegameTests
         Host.Reset();
         var l = Load();
         Build(l);
+        var built = new HashSet<BridgeLinkSaveData>(l.bridge.GetCurrentBridgeLinks(), new BridgeLinkSaveDataComparer());
         SavegameController.Instance.CreateSavegame(2, 4, 1);
         l.bridge.ClearBridge();
         Assert.Empty(l.bridge.GetCurrentBridgeLinks());
@@ -108,6 +109,8 @@ public class SavegameTests
         SavegameController.Instance.LoadSavegame(2, 4, 1);
 
         AssertBuilt(l.bridge);
+        Assert.True(built.SetEquals(l.bridge.GetCurrentBridgeLinks()));
+        Assert.Contains(new BridgeLinkSaveData { linkType = BridgeLinkType.Steel, posFrom = new Vector2(-1f, 1f), posTo = new Vector2(-2f, 0f) }, built);
     }
 
     [Fact]

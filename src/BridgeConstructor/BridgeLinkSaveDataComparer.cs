@@ -18,7 +18,9 @@ namespace BridgeConstructor {
 		}
 		
 		int IEqualityComparer<BridgeLinkSaveData>.GetHashCode(BridgeLinkSaveData b) {
-			return b.GetHashCode();
+			int from = Mathf.RoundToInt(b.posFrom.x) * 397 ^ Mathf.RoundToInt(b.posFrom.y);
+			int to = Mathf.RoundToInt(b.posTo.x) * 397 ^ Mathf.RoundToInt(b.posTo.y);
+			return ((from ^ to) * 31 + (int)b.linkType) * 31 + (int)b.isTrack;
 		}
 		
 		#endregion
