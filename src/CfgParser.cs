@@ -26,12 +26,12 @@ using System.Collections.Generic;
                 // trim whitespaces in front and after key and value
                 string key = keyString[0].TrimEnd().TrimStart();
 				string value = keyString[1].TrimEnd().TrimStart();
-				if (value.StartsWith("\"")) {
+				if (value.Length > 1 && value.StartsWith("\"") && value.EndsWith("\"")) {
 					value = value.Substring(1, value.Length - 2);
 				}
                 
                 // add to dictionary
-				_entries.Add(key, value);
+				_entries[key] = value;
 			}
 		}
 
@@ -88,7 +88,7 @@ using System.Collections.Generic;
             try {
                 string valstr = _entries[id];
                 float v;
-                if(!float.TryParse(valstr, out v)) {
+                if(!float.TryParse(valstr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v)) {
                     return false;
                 }
                 value = (v);

@@ -311,4 +311,21 @@ public class ServicesTests
         go.SetActive(true);
         return swap;
     }
+
+    [Fact]
+    public void CfgParser_ReadsAFloatWrittenWithADot_UnderACommaCulture()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            float value = 0f;
+            Assert.True(new CfgParser("scale = 1.5").Get("scale", ref value));
+            Assert.Equal(1.5f, value);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
 }
