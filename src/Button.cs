@@ -493,10 +493,10 @@ public abstract class Button : MonoBehaviour
 		if(this._buttonHandler)
 		{
 			this._buttonHandler.OnButtonPressed( this );
-			if( OnPressed != null )
-			{
-				OnPressed();
-			}			
+		}
+		if( OnPressed != null )
+		{
+			OnPressed();
 		}
 	}
 

@@ -58,7 +58,7 @@ public class DeviceInput : InitializationBehaviour {
 		Vector3 newMousePosition = Input.mousePosition;
 		Vector3 diffMouse = newMousePosition - currentMousePosition;
 		
-		if (diffMouse.x > 0.9f || diffMouse.y > 0.9f) {
+		if (Mathf.Abs(diffMouse.x) > 0.9f || Mathf.Abs(diffMouse.y) > 0.9f) {
 			return true;
 		}
 		return false;

@@ -159,7 +159,7 @@ public class TextMeshUtility
 
     private static bool IsChinese(char c)
     {
-        int code = char.ConvertToUtf32(string.Empty + c, 0);
+        int code = (int)c;
         return  (0x3400 <= code && code <= 0x4DFF) ||
                 (0x4E00 <= code && code <= 0x9FFF) ||
                 (0xF900 <= code && code <= 0xFAFF);
@@ -167,14 +167,14 @@ public class TextMeshUtility
 
     private static bool IsJapanese(char c)
     {
-        int code = char.ConvertToUtf32(string.Empty + c, 0);
+        int code = (int)c;
         return (0x3000 <= code && code <= 0x30FF) || 
                (0x4E00 <= code && code <= 0x9FAF);
     }
 
     private static bool IsAsianWideCharacter(char c)
     {
-        var code = char.ConvertToUtf32(string.Empty + c, 0);
+        var code = (int)c;
         var isAsianWideCharacter = (0x3000 <= code && code <= 0xFAFF);
 
         return isAsianWideCharacter;
