@@ -53,6 +53,11 @@ public class SavegameButtonHandler : ButtonHandler
 	
 
 	private void _LoadScreenshots() {
+		if (_screenshots != null) {
+			foreach (Texture2D old in _screenshots) {
+				if (old != SingletonMonoBehaviour<DefaultScreenshots>.Instance.slotPlaceholderScreenshot) Destroy(old);
+			}
+		}
 		_screenshots = new Texture2D[5];
 		
 		int region  = SingletonMonoBehaviour<RegionLoader>.Instance.currentRegion;

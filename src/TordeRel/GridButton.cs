@@ -17,6 +17,12 @@ namespace TordeRel
             constructionPlane.GridSizeChanged += OnGridSizeChanged;
         }
 
+        void OnDestroy()
+        {
+            if (constructionPlane != null)
+                constructionPlane.GridSizeChanged -= OnGridSizeChanged;
+        }
+
         public void UpdateState()
         {
             toggleButton.SetToggledOn(constructionPlane.GetCurrentGrid() == ConstructionPlane.Grid.Grid8x8);

@@ -141,7 +141,11 @@ namespace TordeRel
             bool visibleHintHasNullSlot = hints[visibleHint.index] == null;
             if (visibleHintHasNullSlot)
             {
-                visibleHint = HintEventArgs.NoHint();
+                HideCurrentHint();
+            }
+            else
+            {
+                ShowHint(hints[visibleHint.index]);
             }
         }
 
