@@ -280,7 +280,7 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
             jointTo = _CreateJoint(posTo, false, isBuildingUI);
         }
 
-        GameObject linkObject = (GameObject)Instantiate(prefab, CoordWorld(posFrom), Quaternion.identity);
+        GameObject linkObject = Instantiate(prefab, CoordWorld(posFrom), Quaternion.identity);
         linkObject.SetActive(true);
         BridgeLink link = linkObject.GetComponent<BridgeLink>();
         link.Init(linkType, jointFrom, jointTo, trackMode, isBuildingUI);
@@ -785,7 +785,7 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
 
     BridgeJoint _CreateJoint(Vector2 position, bool grounded, bool isBuildingUI)
     {
-        GameObject jointObject = (GameObject)Instantiate(BridgeJointPrefab, CoordWorld(position), Quaternion.identity);
+        GameObject jointObject = Instantiate(BridgeJointPrefab, CoordWorld(position), Quaternion.identity);
         jointObject.SetActive(true);
         BridgeJoint joint = jointObject.GetComponent<BridgeJoint>();
         joint.Init(position, grounded, isBuildingUI);

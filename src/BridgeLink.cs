@@ -342,7 +342,7 @@ public class BridgeLink : BridgeConstructionElement
 
         if(posFrom.y < -0.01f)
         {
-            _lowerPart = (GameObject)Instantiate(bridgeController.BridgeLinkPrefab_Concrete_Lower,
+            _lowerPart = Instantiate(bridgeController.BridgeLinkPrefab_Concrete_Lower,
                 BridgeController.CoordWorld(posFrom),
                 Quaternion.identity);
 
@@ -361,7 +361,7 @@ public class BridgeLink : BridgeConstructionElement
             // Tunnel?
             if(posFrom.y <= 0.01f && posTo.y >= 3 - 0.01f)
             {
-                _tunnelPart = (GameObject)Instantiate(bridgeController.BridgeLinkPrefab_Concrete_Tunnel,
+                _tunnelPart = Instantiate(bridgeController.BridgeLinkPrefab_Concrete_Tunnel,
                     BridgeController.CoordWorld(tunnelLowerPos),
                     Quaternion.identity);
 
@@ -375,7 +375,7 @@ public class BridgeLink : BridgeConstructionElement
 
             if (posTo.y > 0.01f + tunnelLowerPos.y) // Else, tunnel is too high
             {
-                _upperPart = (GameObject)Instantiate(bridgeController.BridgeLinkPrefab_Concrete_Upper,
+                _upperPart = Instantiate(bridgeController.BridgeLinkPrefab_Concrete_Upper,
                     BridgeController.CoordWorld(tunnelLowerPos),
                     Quaternion.identity);
 

@@ -57,7 +57,7 @@ public abstract class Button : MonoBehaviour
 	{
 		int IComparer<Button>.Compare (Button a, Button b)
 		{
-			return ((Object)a).name.CompareTo (((Object)b).name);
+			return a.name.CompareTo (b.name);
 		}
 	}
 

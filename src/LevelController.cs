@@ -138,7 +138,7 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         {
             if (vehicle.vehicleId == currentVehicleId && vehicle.prefab != null)
             {
-                _vehicleInstance = (GameObject)Instantiate(vehicle.prefab, BridgeController.CoordWorld(vehicleStartPosition), vehicle.prefab.transform.rotation);
+                _vehicleInstance = Instantiate(vehicle.prefab, BridgeController.CoordWorld(vehicleStartPosition), vehicle.prefab.transform.rotation);
                 _vehicleInstance.SetActive(true);
                 foreach (Vehicle spawned in _vehicleInstance.GetComponentsInChildren<Vehicle>())
                 {

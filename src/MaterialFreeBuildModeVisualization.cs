@@ -75,7 +75,7 @@ public class MaterialFreeBuildModeVisualization : MonoBehaviour {
 
 	void InstantiateUnlockedIcon(){
 		//Move the unlocked icon on the material button
-		Transform visualization = (Transform)Instantiate (unlockedIcon);
+		Transform visualization = Instantiate (unlockedIcon);
 		visualization.parent = transform;
 		visualization.localPosition = new Vector3(-0.09f,-0.09f, 1 * 0.1f);
 		thisItemIsUnlocked = true;

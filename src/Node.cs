@@ -32,7 +32,7 @@ public class Node : MonoBehaviour
 
     Link _LinkNodes(Transform a, Transform b)
     {
-        var link = (Instantiate(linkPrefab, a.position, Quaternion.identity) as Link);
+        var link = Instantiate(linkPrefab, a.position, Quaternion.identity);
         link.gameObject.layer = LayerMask.NameToLayer("GUI");
         link.transform.parent = transform;
         link.name = a.name + "Link";

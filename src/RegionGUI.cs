@@ -24,10 +24,10 @@ public class RegionGUI : MonoBehaviour
     {
         _map = transform.Find("Map").gameObject;
 
-        _regionMap = (GameObject) Object.Instantiate(regionMapPrefab, Vector3.zero, Quaternion.identity);
+        _regionMap = Object.Instantiate(regionMapPrefab, Vector3.zero, Quaternion.identity);
         _regionMap.transform.parent = transform.Find(regionMapAttachmentPoint);
 
-        _loadBridge = (GameObject) Object.Instantiate(loadBridgePrefab, Vector3.zero, Quaternion.identity);
+        _loadBridge = Object.Instantiate(loadBridgePrefab, Vector3.zero, Quaternion.identity);
         _loadBridge.name = "LoadBridge";
         _loadBridge.transform.parent = transform;
 

@@ -123,7 +123,7 @@ public class SavegameButtonHandler : ButtonHandler
 	
 	
 	protected void _SetDefaultScreenshot() {
-		_screenshotPaneRenderer.material.mainTexture = (Texture)SingletonMonoBehaviour<DefaultScreenshots>.Instance.slotPlaceholderScreenshot;
+		_screenshotPaneRenderer.material.mainTexture = SingletonMonoBehaviour<DefaultScreenshots>.Instance.slotPlaceholderScreenshot;
 	}
 	
 	

@@ -116,7 +116,7 @@ public static class ObjectPoolController
 {
     public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion quaternion)
     {
-        return (GameObject)UnityEngine.Object.Instantiate(prefab, position, quaternion);
+        return UnityEngine.Object.Instantiate(prefab, position, quaternion);
     }
 
     public static void Destroy(GameObject obj)
