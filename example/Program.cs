@@ -126,8 +126,7 @@ public static class Program
     /// </summary>
     private static T Boot<T>(string name, Action<T> setInspectorValues) where T : Component
     {
-        var component = (T)Boot(typeof(T), name, c => { if (setInspectorValues != null) setInspectorValues((T)c); });
-        return component;
+        return (T)Boot(typeof(T), name, c => { if (setInspectorValues != null) setInspectorValues((T)c); });
     }
 
     private static Component Boot(Type type, string name, Action<Component> setInspectorValues = null)

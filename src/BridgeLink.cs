@@ -451,8 +451,7 @@ public class BridgeLink : BridgeConstructionElement
     static bool _IsPositionNearLink(Vector2 pos, Vector2 posFrom, Vector2 posTo)
     {
         // Transform link in unit matrix/link length
-        Matrix4x4 unitTransform = new Matrix4x4();
-        unitTransform = Matrix4x4.identity;
+        Matrix4x4 unitTransform = Matrix4x4.identity;
         Vector2 normal = posTo - posFrom;
         unitTransform.SetColumn(0, normal);
         unitTransform.SetColumn(1, new Vector2(normal.y, -normal.x));
@@ -469,9 +468,7 @@ public class BridgeLink : BridgeConstructionElement
 
         float distToLink = Mathf.Abs(posTransformed.y) * normal.magnitude;
 
-        bool distanceResult = distToLink < BridgeController.Instance.MinOverlappingLinkJointDistance;
-
-        return distanceResult;
+        return distToLink < BridgeController.Instance.MinOverlappingLinkJointDistance;
     }
 
     void Start()
@@ -509,8 +506,7 @@ public class BridgeLink : BridgeConstructionElement
 
     Matrix4x4 _GetLocalWorldUnitMatrix()
     {
-        Matrix4x4 localToWorldMat = new Matrix4x4();
-        localToWorldMat = Matrix4x4.identity;
+        Matrix4x4 localToWorldMat = Matrix4x4.identity;
         Vector3 dir = BridgeController.CoordWorld(GetLengthVector());
         dir.Normalize();
 
@@ -525,8 +521,7 @@ public class BridgeLink : BridgeConstructionElement
 
     Matrix4x4 _GetLocalUnitMatrix()
     {
-        Matrix4x4 localToWorldMat = new Matrix4x4();
-        localToWorldMat = Matrix4x4.identity;
+        Matrix4x4 localToWorldMat = Matrix4x4.identity;
         Vector2 dir = GetLengthVector();
         dir.Normalize();
 
@@ -696,8 +691,7 @@ public class BridgeLink : BridgeConstructionElement
         float scaleU = length / (MaterialTileWorldLength * MaterialTileCount);
         _ScaleRenderObjUCoord(geometryObj.gameObject.GetComponent<Renderer>(), scaleU);
 
-        Vector2 pos = from;
-        Vector3 coord = BridgeController.CoordWorld(pos);
+        Vector3 coord = BridgeController.CoordWorld(from);
         coord.z = geometryObj.localPosition.z;
         geometryObj.localPosition = coord;
         if (setScale)
@@ -861,12 +855,9 @@ public class BridgeLink : BridgeConstructionElement
         DetachJoints();
         EnableCollision(true);
 
-        float length = _length;
-
         // This could be better using length dependent parameters as in the publication
         float torqueX = 0.2f;
-        float z = length;
-        float torqueZ = 2.0f * z * z;
+        float torqueZ = 2.0f * _length * _length;
         _rigidbody.AddTorque(new Vector3(UnityEngine.Random.Range(-torqueX, torqueX), UnityEngine.Random.Range(-torqueX, torqueX), UnityEngine.Random.Range(-torqueZ, torqueZ)), ForceMode.Impulse);
 
         _isBroken = true;

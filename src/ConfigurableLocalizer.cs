@@ -62,9 +62,7 @@ public class ConfigurableLocalizer : Localizer, IInitializable {
 		_ValidateLanguagesLoaded();
 		
 		// call the super to do the work
-		if (base.SetLanguage(languageID)) return true;
-		
-		return false;
+		return base.SetLanguage(languageID);
 	}
 	
 	public override LanguageImplementation GetLanguageImplementation(string languageID) {

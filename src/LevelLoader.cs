@@ -102,7 +102,7 @@ public class LevelLoader : SingletonMonoBehaviour<LevelLoader>
 
         if (isDebugLoggingStatus)
         {
-            UnityEngine.Debug.Log("Loading level " + level + " in region " + region + string.Empty);
+            UnityEngine.Debug.Log("Loading level " + level + " in region " + region);
         }
 
         _currentLevel = level;

@@ -62,8 +62,7 @@ public class ToggleButtonGroupHandler : ButtonHandler
         var found = false;
         for (var i = 0; i < buttons.Length; i++)
         {
-            var buttonComponent = buttons[i];
-            if (buttonComponent.name == button)
+            if (buttons[i].name == button)
             {
                 SetSingleButtonToggledOn(i);
                 found = true;

@@ -46,7 +46,7 @@ public class Vehicle : MonoBehaviour
 
 			if (_explosion == null)
 			{
-				_explosion = _explosion = ObsoleteGameObjectHelper.FindFirstInAncestors<Explosion>(this.gameObject);
+				_explosion = ObsoleteGameObjectHelper.FindFirstInAncestors<Explosion>(this.gameObject);
 				if (_explosion == null)
 				{
 					noExplosionObject = true;
@@ -96,8 +96,7 @@ public class Vehicle : MonoBehaviour
 	private void FixedUpdate()
 	{
 		var gravity = BridgeController.Instance.GetGravityAcceleration() * GetComponent<Rigidbody>().mass;
-		Vector3 gravity2 = BridgeController.CoordWorld(gravity);
-		GetComponent<Rigidbody>().AddForce(gravity2);
+		GetComponent<Rigidbody>().AddForce(BridgeController.CoordWorld(gravity));
 
 		BridgeController.LimitVelocity(GetComponent<Rigidbody>());
 

@@ -55,8 +55,7 @@ public class VehicleWheel : MonoBehaviour
         {
             vector += this._vehicle.GetPropulsion() * this.GetWheelMassPortion();
         }
-        Vector3 vector2 = BridgeController.CoordWorld(vector);
-        GetComponent<Rigidbody>().AddForce(vector2);
+        GetComponent<Rigidbody>().AddForce(BridgeController.CoordWorld(vector));
         this.HasGroundContact = false;
     }
 

@@ -28,47 +28,40 @@ public class Widget
     {
         if ((componentMask & ComponentMask.Collider) == ComponentMask.Collider)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject, o => ComponentEnabler.SetEnabledCollider(o.gameObject, isEnabled));
+            HierarchyTraverser.Traverse(root.gameObject, o => ComponentEnabler.SetEnabledCollider(o.gameObject, isEnabled));
         }
 
         if ((componentMask & ComponentMask.Renderer) == ComponentMask.Renderer)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject, o => ComponentEnabler.SetEnabledRenderer(o.gameObject, isEnabled));
+            HierarchyTraverser.Traverse(root.gameObject, o => ComponentEnabler.SetEnabledRenderer(o.gameObject, isEnabled));
         }
 
         if ((componentMask & ComponentMask.Camera) == ComponentMask.Camera)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject, o => ComponentEnabler.SetEnabled<Camera>(o.gameObject, isEnabled));
+            HierarchyTraverser.Traverse(root.gameObject, o => ComponentEnabler.SetEnabled<Camera>(o.gameObject, isEnabled));
         }
 
         if ((componentMask & ComponentMask.SpriteButton) == ComponentMask.SpriteButton)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject,
+            HierarchyTraverser.Traverse(root.gameObject,
                 o => ComponentEnabler.SetEnabled<SpriteButton>(o.gameObject, isEnabled));
         }
 
         if ((componentMask & ComponentMask.AudioSource) == ComponentMask.AudioSource)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject,
+            HierarchyTraverser.Traverse(root.gameObject,
                 o => ComponentEnabler.SetEnabled<AudioSource>(o.gameObject, isEnabled));
         }
 
         if ((componentMask & ComponentMask.PointableWidget) == ComponentMask.PointableWidget)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject,
+            HierarchyTraverser.Traverse(root.gameObject,
                 o => ComponentEnabler.SetEnabled<PointableWidget>(o.gameObject, isEnabled));
         }
 
         if ((componentMask & ComponentMask.ToggleButtonGroupHandler) == ComponentMask.ToggleButtonGroupHandler)
         {
-            var gameObject = root.gameObject;
-            HierarchyTraverser.Traverse(gameObject,
+            HierarchyTraverser.Traverse(root.gameObject,
                 o => ComponentEnabler.SetEnabled<ToggleButtonGroupHandler>(o.gameObject, isEnabled));
         }
     }

@@ -20,12 +20,7 @@ namespace BridgeConstructor
             get 
             {
                 if (!isInitialized) {
-                    ICloud cloud;
-                    if (enableCloud) {
-                        cloud = new UnavailableCloud();
-                    } else {
-                        cloud = new UnavailableCloud();
-                    }
+                    ICloud cloud = new UnavailableCloud();
                     UnityEngine.Debug.Log("Cloud implementation is: " + cloud.GetType());
                     context = new TordeRel.CloudStorage.CloudContext(this, cloud, 1 + retries);
                     isInitialized = true;

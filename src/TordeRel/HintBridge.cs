@@ -88,7 +88,6 @@ public class HintBridge
 			linkHashes.Add (GetLinkHash (link));	// hash in normal order
 			linkHashes.Add (GetLinkHash (link, true));	// hash in swapped order
 		}
-		return;
 	}
 
 	uint GetLinkHash (BridgeLinkSaveData l, bool swapFromTo = false)
