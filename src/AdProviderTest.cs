@@ -6,7 +6,7 @@ public class AdProviderTest : MonoBehaviour
 {
 	void OnGUI()
 	{
-		Matrix4x4 illegalMatrix = GUI.matrix;
+		Matrix4x4 originalMatrix = GUI.matrix;
 		Vector3 scaleXY = new Vector3(2.0f, 2.0f, 2.0f);
 
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, scaleXY);
@@ -71,6 +71,6 @@ public class AdProviderTest : MonoBehaviour
 			
 		GUILayout.EndHorizontal();
 
-		GUI.matrix = illegalMatrix;
+		GUI.matrix = originalMatrix;
 	}
 }

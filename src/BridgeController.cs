@@ -503,17 +503,17 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     public bool GetNearestJointPosition(Vector2 position, ref Vector2 nearestJointPosition)
     {
         bool found = false;
-        float nearestDistance = float.MaxValue;
+        float nearestSqrDistance = float.MaxValue;
         foreach (BridgeJoint joint in _joints)
         {
             if (joint.IsBuildingUIElement)
             {
                 continue;
             }
-            float distance = (joint.GetOriginalPos() - position).sqrMagnitude;
-            if (distance < nearestDistance)
+            float sqrDistance = (joint.GetOriginalPos() - position).sqrMagnitude;
+            if (sqrDistance < nearestSqrDistance)
             {
-                nearestDistance = distance;
+                nearestSqrDistance = sqrDistance;
                 nearestJointPosition = joint.GetOriginalPos();
                 found = true;
             }
@@ -718,11 +718,11 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     #endregion
     #region Save and load
 
-    public void SaveBridge(string path, bool flag)
+    public void SaveBridge(string path, bool isAdditionalSavegame)
     {
         BridgeSaveData bridge = new BridgeSaveData();
         bridge.Links = new List<BridgeLinkSaveData>(GetCurrentBridgeLinks());
-        CloudStorage.WriteAllBytes(path, BridgeSerializer.SerializeBridge(bridge, flag));
+        CloudStorage.WriteAllBytes(path, BridgeSerializer.SerializeBridge(bridge, isAdditionalSavegame));
     }
 
     public void LoadBridge(string path)
@@ -738,8 +738,8 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
     public void LoadBridge(byte[] data)
     {
         BridgeSaveData bridge;
-        bool flag;
-        if (!BridgeSerializer.DeserializeBridge(data, out bridge, out flag))
+        bool isAdditionalSavegame;
+        if (!BridgeSerializer.DeserializeBridge(data, out bridge, out isAdditionalSavegame))
         {
             Debug.LogError(name + ":BridgeController: Could not read the savegame");
             return;

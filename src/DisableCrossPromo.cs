@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class DisableCrossPromo : MonoBehaviour {
     void Start() {
-        StartMenuButtonHandler hdnl = GetComponentInParent<StartMenuButtonHandler>();
-        if (string.IsNullOrEmpty(hdnl.medievalCrossPromoUrl) && string.IsNullOrEmpty(hdnl.playgroundCrossPromoUrl) && string.IsNullOrEmpty(hdnl.stuntsCrossPromoUrl)) {
+        StartMenuButtonHandler handler = GetComponentInParent<StartMenuButtonHandler>();
+        if (string.IsNullOrEmpty(handler.medievalCrossPromoUrl) && string.IsNullOrEmpty(handler.playgroundCrossPromoUrl) && string.IsNullOrEmpty(handler.stuntsCrossPromoUrl)) {
             gameObject.SetActive(false);
         }   
     }

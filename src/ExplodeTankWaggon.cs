@@ -47,9 +47,9 @@ public class ExplodeTankWaggon : MonoBehaviour
 
     if (changeMesh)
     {
-      Transform normalMesh = transform.Find("CargoTrain_WaggonBody_Tank/Destroyed");
-      normalMesh.gameObject.SetActive(true);
-      normalMesh.parent.gameObject.GetComponent<Renderer>().enabled = false;
+      Transform destroyedMesh = transform.Find("CargoTrain_WaggonBody_Tank/Destroyed");
+      destroyedMesh.gameObject.SetActive(true);
+      destroyedMesh.parent.gameObject.GetComponent<Renderer>().enabled = false;
     }
 
     if(changeMaterial)

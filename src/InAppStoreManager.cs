@@ -371,7 +371,7 @@ public class InAppStoreManager : SingletonMonoBehaviour<InAppStoreManager>
         RetrieveCreditsPackageAmounts();
     }
 
-    void OnProductInfoUpdateFailed(string obj)
+    void OnProductInfoUpdateFailed(string error)
     {
         Debug.Log("InAppStoreManager OnProductInfoUpdateFailed");
     }

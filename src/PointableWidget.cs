@@ -110,17 +110,17 @@ public class PointableWidget : MonoBehaviour
                 {
                     if (UnityExtensions.IsPlatformWithTouchPad())
                     {
-                        var hasPhaseTouchUpPhase = false;
+                        var hasCanceledTouch = false;
                         for (var i = 0; i < Input.touchCount; i++)
                         {
                             if (Input.touches[i].phase == TouchPhase.Canceled)
                             {
-                                hasPhaseTouchUpPhase = true;
+                                hasCanceledTouch = true;
                                 break;
                             }
                         }
 
-                        if (!hasPhaseTouchUpPhase)
+                        if (!hasCanceledTouch)
                         {
                             for (var i = 0; i < Input.touchCount; i++)
                             {

@@ -8,8 +8,8 @@ public class SantaClausSprite : MonoBehaviour {
 
 	void Awake() {
 		if (spriteCollectionData != null && SingletonMonoBehaviour<Winterworld>.Instance.IsCurrentRegionOfWorld()) {
-			tk2dSprite textMeshSprite = GetComponent<tk2dSprite>();
-			textMeshSprite.SwitchCollectionAndSprite(spriteCollectionData, spriteCollectionData.GetSpriteIdByName(spriteName));
+			tk2dSprite sprite = GetComponent<tk2dSprite>();
+			sprite.SwitchCollectionAndSprite(spriteCollectionData, spriteCollectionData.GetSpriteIdByName(spriteName));
 		}
 	}
 }

@@ -28,24 +28,24 @@ public class ScreenEdgeLayout : MonoBehaviour
         ReferenceChecker.Check(gameObject, GUICamera);
 
         var upperDistanceY = GUICamera.orthographicSize;
-        var widthPxInHalf = GUICamera.orthographicSize * GUICamera.aspect;
-        var screenWidthInHalfPixels = Screen.width / 2f;
-        var pixelWidth = widthPxInHalf / screenWidthInHalfPixels;
-        var opposite = new Vector2(widthPxInHalf + pixelWidth, upperDistanceY);
-        var adjacent = new Vector2(0f, upperDistanceY);
-        var hypotenuse = new Vector2(-widthPxInHalf, upperDistanceY);
+        var halfWidth = GUICamera.orthographicSize * GUICamera.aspect;
+        var halfScreenWidthInPixels = Screen.width / 2f;
+        var pixelWidth = halfWidth / halfScreenWidthInPixels;
+        var leftPosition = new Vector2(halfWidth + pixelWidth, upperDistanceY);
+        var centerPosition = new Vector2(0f, upperDistanceY);
+        var rightPosition = new Vector2(-halfWidth, upperDistanceY);
         var objectNames = new[] { "Upper", "Center", "Lower" };
         var distances = new[] { upperDistanceY, 0f, -upperDistanceY };
         for (var i = 0; i < 3; i++)
         {
             var distance = distances[i];
-            opposite.y = distance;
-            adjacent.y = distance;
-            hypotenuse.y = distance;
+            leftPosition.y = distance;
+            centerPosition.y = distance;
+            rightPosition.y = distance;
             var objectName = objectNames[i];
-            transform.Find(objectName + "Left").localPosition = opposite;
-            transform.Find(objectName + "Center").localPosition = adjacent;
-            transform.Find(objectName + "Right").localPosition = hypotenuse;
+            transform.Find(objectName + "Left").localPosition = leftPosition;
+            transform.Find(objectName + "Center").localPosition = centerPosition;
+            transform.Find(objectName + "Right").localPosition = rightPosition;
         }
     }
 

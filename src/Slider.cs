@@ -91,8 +91,8 @@ public class Slider : MonoBehaviour
 
     private Vector2 _Touch2WorldCoords(Vector2 touchPos)
     {
-        var wp = Camera.main.ScreenPointToRay(touchPos);
-        return new Vector2(wp.origin.x, wp.origin.y);
+        var ray = Camera.main.ScreenPointToRay(touchPos);
+        return new Vector2(ray.origin.x, ray.origin.y);
     }
 
     private void _RaiseValueChangedEvent()

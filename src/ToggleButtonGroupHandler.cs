@@ -57,12 +57,12 @@ public class ToggleButtonGroupHandler : ButtonHandler
         _buttons[buttonIndex].SetToggledOn(true);
     }
 
-    public void SetSingleButtonToggledOn(string button)
+    public void SetSingleButtonToggledOn(string buttonName)
     {
         var found = false;
         for (var i = 0; i < buttons.Length; i++)
         {
-            if (buttons[i].name == button)
+            if (buttons[i].name == buttonName)
             {
                 SetSingleButtonToggledOn(i);
                 found = true;
@@ -72,7 +72,7 @@ public class ToggleButtonGroupHandler : ButtonHandler
 
         if (!found)
         {
-            Debug.LogError(name + ":ToggleButtonGroupHandler: Button '" + button + "' does not exist in group!");
+            Debug.LogError(name + ":ToggleButtonGroupHandler: Button '" + buttonName + "' does not exist in group!");
         }
     }
 

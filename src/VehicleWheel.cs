@@ -50,28 +50,28 @@ public class VehicleWheel : MonoBehaviour
 
     private void FixedUpdate()
     {
-        Vector2 vector = SingletonMonoBehaviour<BridgeController>.Instance.GetGravityAcceleration() * GetComponent<Rigidbody>().mass;
+        Vector2 force = SingletonMonoBehaviour<BridgeController>.Instance.GetGravityAcceleration() * GetComponent<Rigidbody>().mass;
         if (this.HasGroundContact)
         {
-            vector += this._vehicle.GetPropulsion() * this.GetWheelMassPortion();
+            force += this._vehicle.GetPropulsion() * this.GetWheelMassPortion();
         }
-        GetComponent<Rigidbody>().AddForce(BridgeController.CoordWorld(vector));
+        GetComponent<Rigidbody>().AddForce(BridgeController.CoordWorld(force));
         this.HasGroundContact = false;
     }
 
     public float GetForce(float distance)
     {
-        float num = this.Radius - distance;
+        float penetration = this.Radius - distance;
         float result = 0f;
-        if (num > 0f)
+        if (penetration > 0f)
         {
-            if (num > this.ForceFadeInDistance)
+            if (penetration > this.ForceFadeInDistance)
             {
                 result = this.Force;
             }
             else
             {
-                result = this.Force * num / this.ForceFadeInDistance;
+                result = this.Force * penetration / this.ForceFadeInDistance;
             }
         }
         return result;

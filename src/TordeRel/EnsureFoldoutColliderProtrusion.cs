@@ -19,9 +19,9 @@ namespace TordeRel
 
 			if (guiCamera != null && Device.supportsSizesInCentimeters)
 			{
-				float protrusionInInch = centimeterProtrusion / Device.widthInCentimeters;
-				float protrusionInPixes = protrusionInInch * Screen.width;
-				float deltaSize = Mathf.Abs((guiCamera.ScreenToWorldPoint(new Vector3(0.0f, 0.0f, 0.0f)) - guiCamera.ScreenToWorldPoint(new Vector3(protrusionInPixes, 0.0f, 0.0f))).x);
+				float protrusionInScreenWidths = centimeterProtrusion / Device.widthInCentimeters;
+				float protrusionInPixels = protrusionInScreenWidths * Screen.width;
+				float deltaSize = Mathf.Abs((guiCamera.ScreenToWorldPoint(new Vector3(0.0f, 0.0f, 0.0f)) - guiCamera.ScreenToWorldPoint(new Vector3(protrusionInPixels, 0.0f, 0.0f))).x);
 				float totalDeltaSize = 2.0f * deltaSize;
 				AddSize(totalDeltaSize);
 			}

@@ -31,8 +31,8 @@ public class HintBridge
     public HintBridge(byte[] protobuf, Transform parent)
     {
         this.parent = parent;
-        bool deserializationFlag;
-        if (!BridgeSerializer.DeserializeBridge(protobuf, out bridge, out deserializationFlag))
+        bool isAdditionalSavegame;
+        if (!BridgeSerializer.DeserializeBridge(protobuf, out bridge, out isAdditionalSavegame))
         {
             throw new IOException("Could not deserialize bridge!");
         }
