@@ -250,7 +250,7 @@ public class LevelLoader : SingletonMonoBehaviour<LevelLoader>
         }
         else if (RegionLoader.IsHalloweenworldRegion(region))
         {
-            return 5;
+            return TordeRel.Halloweenworld.usedLevelCountFirstRegion;
         }
         else
         {

@@ -18,7 +18,7 @@ public class SavegameButtonHandler : ButtonHandler
 	protected   ToggleButtonGroupHandler _toggleButtonGroupHandler;
 	
 	public Transform        slotButtonGroup;
-	protected   Button[]    _slotButtons    = new Button[5];
+	protected   Button[]    _slotButtons    = new Button[SavegameController.SAVEGAME_COUNT];
 	
 	private void Start() {
 		//this is the root of the ui prefab, so find components on the root on GetComponentsInChildren
@@ -58,7 +58,7 @@ public class SavegameButtonHandler : ButtonHandler
 				if (old != SingletonMonoBehaviour<DefaultScreenshots>.Instance.slotPlaceholderScreenshot) Destroy(old);
 			}
 		}
-		_screenshots = new Texture2D[5];
+		_screenshots = new Texture2D[SavegameController.SAVEGAME_COUNT];
 		
 		int region  = SingletonMonoBehaviour<RegionLoader>.Instance.currentRegion;
 		int level   = _GetLevel();
@@ -92,7 +92,7 @@ public class SavegameButtonHandler : ButtonHandler
 	
 	
 	protected void _IndexSlotButtons() {
-		for (int savegame = 0; savegame < 5; ++savegame) {
+		for (int savegame = 0; savegame < SavegameController.SAVEGAME_COUNT; ++savegame) {
 			_slotButtons[savegame] = slotButtonGroup.Find("Savegame" + savegame + "Button").GetComponent<SpriteButton>();
 		}
 	}

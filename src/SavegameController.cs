@@ -77,7 +77,7 @@ public class SavegameController : SingletonMonoBehaviour<SavegameController> {
     private void CreateSavegameDirectoryStructure(string baseDirectory, bool isAdditionalSavegame) {
         Debug.Log("Creating savegame directory structure if it does not exist");
 
-        for (int region = 0; region < 14; region++) {
+        for (int region = 0; region < RegionLoader.regionCount; region++) {
             string regionPath = GetSavegameRegionPath(baseDirectory,region);
             if (!Directory.Exists(regionPath)) {
                 if(isAdditionalSavegame)
@@ -85,7 +85,7 @@ public class SavegameController : SingletonMonoBehaviour<SavegameController> {
                 else
                     CloudStorage.DirectoryCreate(regionPath);
             }
-            for (int level = 0; level < 8; level++) {
+            for (int level = 0; level < LevelLoader.levelCount; level++) {
                 string levelPath = regionPath + GetSavegameLevelPath(level);
 
                 if (!Directory.Exists(levelPath)) {
@@ -202,8 +202,8 @@ public class SavegameController : SingletonMonoBehaviour<SavegameController> {
 
     public void DeleteAllSavegames() {
         Debug.Log("Deleting all savegames");
-        for (int region = 0; region < 14; region++) {
-            for (int level = 0; level < 8; level++) {
+        for (int region = 0; region < RegionLoader.regionCount; region++) {
+            for (int level = 0; level < LevelLoader.levelCount; level++) {
                 try {
                     string defaultpath = GetAutosavePath(GetPersistentDataPath(), region, level);
                     CloudStorage.FileDelete(defaultpath);

@@ -40,8 +40,8 @@ public class Slider : MonoBehaviour
     {
         var pos = transform.position;
         Gizmos.color = Color.magenta;
-        Gizmos.DrawLine(new Vector3(_absoluteLeft, pos.y - 10f, pos.z), new Vector3(_absoluteLeft, pos.y + 10f, pos.z));
-        Gizmos.DrawLine(new Vector3(_absoluteRight, pos.y - 10f, pos.z), new Vector3(_absoluteRight, pos.y + 10f, pos.z));
+        Gizmos.DrawLine(new Vector3(_absoluteLeft, pos.y - _gizmoWidth, pos.z), new Vector3(_absoluteLeft, pos.y + _gizmoWidth, pos.z));
+        Gizmos.DrawLine(new Vector3(_absoluteRight, pos.y - _gizmoWidth, pos.z), new Vector3(_absoluteRight, pos.y + _gizmoWidth, pos.z));
         Gizmos.DrawLine(new Vector3(_absoluteLeft, pos.y, pos.z), new Vector3(_absoluteRight, pos.y, pos.z));
     }
 

@@ -43,7 +43,7 @@ namespace UnityEngine
                 SystemLanguage language;
                 var culture = CultureInfo.CurrentUICulture;
                 while (!culture.Parent.Equals(CultureInfo.InvariantCulture) && !culture.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;
-                return Enum.TryParse(culture.EnglishName, out language) ? language : (SystemLanguage)42; // Unknown
+                return Enum.TryParse(culture.EnglishName, out language) ? language : SystemLanguage.Unknown;
             }
         }
 
